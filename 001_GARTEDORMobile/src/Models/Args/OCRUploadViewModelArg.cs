@@ -1,0 +1,19 @@
+namespace GARTEDOR.Mobile.Models.Args
+{
+    /// <summary>
+    /// Carries the instance mode into the OCR upload ViewModel.
+    /// </summary>
+    public class OCRUploadViewModelArg : BaseViewModelArg
+    {
+        /// <summary>
+        /// If true then the ViewModel will be instantiated with the
+        /// Register(...) method of the MessagingCenter, otherwise
+        /// Subscribe(...) will be used.
+        /// </summary>
+        public OCRUploadViewModelArg(bool isMultipleInstance)
+        {
+            // Sets the inherited flag that selects Register or Subscribe.
+            IsMultipleInstance = isMultipleInstance;
+        }
+    }
+}

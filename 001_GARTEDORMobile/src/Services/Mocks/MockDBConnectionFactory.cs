@@ -1,0 +1,13 @@
+using SQLite.Net;
+using System;
+
+namespace GARTEDOR.Mobile.Services.Mocks
+{
+    public class MockDBConnectionFactory : IDBConnectionFactory
+    {
+        public SQLiteConnectionWithLock GetConnection(string dbName)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace GARTEDOR.Mobile.Views.Controls.ContentViews
+{
+    /// <summary>
+    /// Visual states a content view can show.
+    /// </summary>
+    public enum ContentAwareStates
+    {
+        Normal,
+        Error,
+        Success
+    }
+}
