@@ -1,5 +1,4 @@
 using System;
-using GARTEDOR.Mobile.Controls;
 using GARTEDOR.Mobile.Views;
 using Xamarin.Forms;
 
@@ -159,7 +158,6 @@ namespace GARTEDOR.Mobile.Core
 		/// </summary>
 		public static readonly Type[] NoRotationViews = new Type[]
 		{
-			typeof(SplashScreen),
 			typeof(TermsAndConditionsView),
 			typeof(QrActivationView),
 			typeof(LoginView)

@@ -3,11 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
 using GARTEDOR.Mobile.Dialogs;
-using GARTEDOR.Mobile.Items;
 using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.Views.Assets;
 using GARTEDOR.Mobile.Views.Controls;
-using GARTEDOR.Mobile.Views.Widgets;
 using Xamarin.Forms;
 
 namespace GARTEDOR.Mobile.Dialogs {

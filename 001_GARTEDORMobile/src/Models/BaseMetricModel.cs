@@ -147,7 +147,7 @@ namespace GARTEDOR.Mobile.Models
             /// <summary>
             /// As the primary key, two errors with the same ErrDate clash in the table.
             /// </summary>
-            [SQLite.Net.Attributes.PrimaryKey]
+            [SQLite.PrimaryKey]
             public DateTime ErrDate
             {
                 get { return _errDate; }

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 
 namespace GARTEDOR.Mobile.Models
 {
+    [PropertyChanged.DoNotNotify]
     public class ExpenseCounterItemModel : INotifyPropertyChanged
     {
         int count;

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 
 namespace GARTEDOR.Mobile.Models
 {
+    [PropertyChanged.DoNotNotify]
     public class ExpenseCountsModel : INotifyPropertyChanged
     {
         int expensesPending;

@@ -1,4 +1,3 @@
-using PropertyChanged;
 using GARTEDOR.Mobile.Models;
 
 namespace GARTEDOR.Mobile.Models

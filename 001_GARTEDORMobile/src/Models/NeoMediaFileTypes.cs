@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using PropertyChanged;
 using GARTEDOR.Mobile.Models;
 using Newtonsoft.Json;
 using Xamarin.Essentials;

@@ -1,6 +1,6 @@
 using System;
 using GARTEDOR.Mobile.Core;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace GARTEDOR.Mobile.Models
 {

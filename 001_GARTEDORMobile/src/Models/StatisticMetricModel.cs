@@ -40,7 +40,7 @@ namespace GARTEDOR.Mobile.Models
             private double _max;
 
 
-            [SQLite.Net.Attributes.PrimaryKey]
+            [SQLite.PrimaryKey]
             public string Name
             {
                 get { return _name; }

@@ -23,7 +23,7 @@ namespace GARTEDOR.Mobile.Models
 
         private int _id;
 
-        [SQLite.Net.Attributes.PrimaryKey]
+        [SQLite.PrimaryKey]
         public int Id
         {
             get => _id;
@@ -58,10 +58,10 @@ namespace GARTEDOR.Mobile.Models
         /// Split returns the whole string when nothing matches, so a name without a date comes back
         /// unchanged. A null Name makes Split throw before the fallback is reached.
         /// </summary>
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string NameFormatted => reg.Split(Name)?.FirstOrDefault() ?? Name;
 
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string DateFormatted
         {
             get
@@ -105,7 +105,7 @@ namespace GARTEDOR.Mobile.Models
         /// Whole-number part of the amount under the current culture; f0 rounds rather than
         /// truncates, so 12.5 shows as 13 (round-half-away-from-zero). Throws if Price is null.
         /// </summary>
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string PriceNonDecimal => $"{Price.Amount:f0}";
 
         private string imageName;
@@ -128,7 +128,7 @@ namespace GARTEDOR.Mobile.Models
         /// characters those are depends on the culture's currency pattern and symbol placement.
         /// Fewer than four characters in that string would throw.
         /// </summary>
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public string PriceDecimal
         {
             get
@@ -272,7 +272,7 @@ namespace GARTEDOR.Mobile.Models
         /// One icon per distinct service type, in order of first appearance. Types outside the
         /// listed cases get no icon. A null Services list gives an empty result.
         /// </summary>
-        [SQLite.Net.Attributes.Ignore]
+        [SQLite.Ignore]
         public List<ServiceTypeImageModel> ServicesTypes
         {
             get

@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using Autofac;
 using GARTEDOR.Mobile.Models;
-using GARTEDOR.Mobile.Models.Settings;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using Xamarin.Essentials;
 using GARTEDOR.Mobile.Models;
-using LatestVersion.Plugin;
 
 namespace GARTEDOR.Mobile.Services
 {

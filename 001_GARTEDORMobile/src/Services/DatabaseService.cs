@@ -1,4 +1,4 @@
-using SQLite.Net;
+using SQLite;
 using GARTEDOR.Mobile.Models;
 using System.Collections.Generic;
 using System;

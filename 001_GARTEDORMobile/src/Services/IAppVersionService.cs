@@ -1,5 +1,4 @@
 using GARTEDOR.Mobile.Models;
-using LatestVersion.Plugin;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 

@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using PCLCrypto;
 using Newtonsoft.Json.Linq;
 
 namespace GARTEDOR.Mobile.Services

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using GARTEDOR.Mobile.Core;
+using GARTEDOR.Mobile.Models;
 
 namespace GARTEDOR.Mobile.Services
 {
@@ -25,5 +26,17 @@ namespace GARTEDOR.Mobile.Services
         /// The output format defaults to Jpeg when none is given.
         /// </summary>
         Task<byte[]> ResizeImage(byte[] imageDataArray, NeoImageFormats formatOutput = NeoImageFormats.Jpeg);
+
+        /// <summary>
+        /// The camera file with its picture resized.
+        /// </summary>
+        Task<NeoMediaFile> ResizeNativeNeoMediaFile(IFileSystem fileSystem, NeoMediaFile file);
+
+        /// <summary>
+        /// A picked picture, resized as a JPEG.
+        /// </summary>
+        Task<NeoMediaFile> ToNeoMediaFileForImages(IFileSystem fileSystem, FileResult file);
+
+        Task<NeoMediaFile> ToNeoMediaFileForPDF(IFileSystem fileSystem, FileResult file);
     }
 }

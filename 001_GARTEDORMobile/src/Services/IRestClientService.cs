@@ -1,9 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.Net.Http;
 using GARTEDOR.Mobile.Core;
 using Refit;
 using System.Threading;
-using Xamarin.Auth;
 using GARTEDOR.Mobile.Models;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -18,7 +18,7 @@ namespace GARTEDOR.Mobile.Services
     /// Most calls come in pairs, one with a CancellationToken. Results are wrapped in
     /// RestResponseModel except for the bool-returning calls.
     /// </summary>
-    public interface IRestClientService
+    public interface IRestClientService : INotifyPropertyChanged
     {
         /// <summary>
         /// Settable, so callers can switch the active client type at runtime.

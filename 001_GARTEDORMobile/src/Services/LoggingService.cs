@@ -10,7 +10,7 @@ namespace GARTEDOR.Mobile.Services
         /// <summary>
         /// args are the extra values that go with message, given per call.
         /// </summary>
-        void Debug(string tag, string message, params object[] args);
+        void Debug(string tag, string message = "", params object[] args);
         void Error(string tag, Exception ex);
         void Error(string tag, string message, params object[] args);
     }

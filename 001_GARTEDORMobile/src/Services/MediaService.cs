@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Dialogs;
+using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Resources;
-using GARTEDOR.Mobile.Services.Contracts;
 using Plugin.Media;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -136,6 +136,34 @@ namespace GARTEDOR.Mobile.Services
         public async Task<byte[]> ResizeImage(byte[] imageDataArray, NeoImageFormats formatOutput)
         {
             return await MediaPickerService.ResizeImage(imageDataArray, formatOutput);
+        }
+
+        public async Task<NeoMediaFile> ResizeNativeNeoMediaFile(IFileSystem fileSystem, NeoMediaFile file)
+        {
+            file.Data = await ResizeImage(file.Data, NeoImageFormats.Jpeg);
+            file.IsFromCamera = true;
+            return file;
+        }
+
+        public async Task<NeoMediaFile> ToNeoMediaFileForImages(IFileSystem fileSystem, FileResult file)
+        {
+            return new NeoMediaFile
+            {
+                // The resize re-encodes the picture as a JPEG, whatever its format was.
+                FileName = System.IO.Path.ChangeExtension(file.FileName, ".jpg"),
+                ContentType = "image/jpeg",
+                Data = await ResizeImage(await GetImageAsBytesFromFileResult(file), NeoImageFormats.Jpeg)
+            };
+        }
+
+        public async Task<NeoMediaFile> ToNeoMediaFileForPDF(IFileSystem fileSystem, FileResult file)
+        {
+            return new NeoMediaFile
+            {
+                FileName = file.FileName,
+                ContentType = file.ContentType,
+                Data = await GetImageAsBytesFromFileResult(file)
+            };
         }
         async Task<PermissionStatus> GetStoragePermissionAsync()
         {

@@ -494,6 +494,10 @@ namespace GARTEDOR.Mobile.Services
 
         var responseData = JsonConvert.DeserializeObject<List<TripModel>>(sr.ReadToEnd());
 
+        // The demo trips are dated as if today were 2000-01-01, and are moved to the real today.
+        var shift = DateTime.Today - new DateTime(2000, 1, 1);
+        responseData.ForEach(trip => { trip.StartDate += shift; trip.EndDate += shift; });
+
         return new RestResponseModel<List<TripModel>>(responseData);
       }
       else
@@ -548,6 +552,39 @@ namespace GARTEDOR.Mobile.Services
       await SimulateNetworkResponse();
 
       return new RestResponseModel<ExpenseCountsModel>();
+    }
+
+    /// <summary>
+    /// The demo back end keeps no push tokens; the upload succeeds whenever the device is online.
+    /// </summary>
+    public Task<bool> UploadToken(NotificationTokenModel notificationTokenModel)
+    {
+      return this.SimulateAcceptedRequest();
+    }
+
+    /// <summary>
+    /// The demo back end schedules no maintenance, so the check succeeds with no notice to show.
+    /// </summary>
+    public Task<bool> CheckPlannedMaintenanceAsync()
+    {
+      return this.SimulateAcceptedRequest();
+    }
+
+    public Task<bool> HideScheduledMaintenancePopup(BackOfficeNotification backOfficeNotification)
+    {
+      return this.SimulateAcceptedRequest();
+    }
+
+    async Task<bool> SimulateAcceptedRequest()
+    {
+      if (!this.IsConnected)
+      {
+        return false;
+      }
+
+      await SimulateNetworkResponse();
+
+      return true;
     }
 
     public void ResetService()

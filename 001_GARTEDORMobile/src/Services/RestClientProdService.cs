@@ -14,7 +14,6 @@ using Refit;
 using Polly;
 using Polly.Retry;
 
-using Refractored.XamForms.PullToRefresh;
 
 using System;
 using System.Collections.Generic;
@@ -50,6 +49,12 @@ namespace GARTEDOR.Mobile.Services
 
         INavigationService Navigation;
         #endregion Services
+
+        /// <summary>
+        /// The models use Newtonsoft attributes and get-only members, so Refit reads and writes
+        /// them with Newtonsoft.Json.
+        /// </summary>
+        private static readonly RefitSettings refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer());
 
         // Shared APIs.
         private static IKDSPingApi PingApi;
@@ -105,9 +110,9 @@ namespace GARTEDOR.Mobile.Services
             this.pageLocator = App.Container.Resolve<GARTEDORPageLocator>();
             this.Navigation = App.Container.Resolve<INavigationService>();
 
-            PingApi = RestService.For<IKDSPingApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: false));
-            BaseApi = RestService.For<IKDSBaseApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: true));
-            MaintenanceApi = RestService.For<IKDSMaintenanceApi>(SetupNativeClient(GartedorAPI.NeoMaintenance, useCookieService: false));
+            PingApi = RestService.For<IKDSPingApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: false), refitSettings);
+            BaseApi = RestService.For<IKDSBaseApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: true), refitSettings);
+            MaintenanceApi = RestService.For<IKDSMaintenanceApi>(SetupNativeClient(GartedorAPI.NeoMaintenance, useCookieService: false), refitSettings);
             SetupSecondaryAPIs();
             // Both policy fields are static and are rebuilt by every constructor call, and their
             // onRetry handlers capture this instance. After several instances exist, every
@@ -216,17 +221,17 @@ namespace GARTEDOR.Mobile.Services
             // next call rebuilds them against the current NeoApiUrl.
             if (NeoApi is null)
             {
-                NeoApi = RestService.For<IKDSNeoApi>(SetupNativeClient(GartedorAPI.Neo));
+                NeoApi = RestService.For<IKDSNeoApi>(SetupNativeClient(GartedorAPI.Neo), refitSettings);
             }
 
             if (NeoTraveleApi is null)
             {
-                NeoTraveleApi = RestService.For<IKDSNeoTraveleApi>(SetupNativeClient(GartedorAPI.NeoTravel));
+                NeoTraveleApi = RestService.For<IKDSNeoTraveleApi>(SetupNativeClient(GartedorAPI.NeoTravel), refitSettings);
             }
 
             if (NeoExpenseApi is null)
             {
-                NeoExpenseApi = RestService.For<IKDSNeoExpenseApi>(SetupNativeClient(GartedorAPI.NeoExpense));
+                NeoExpenseApi = RestService.For<IKDSNeoExpenseApi>(SetupNativeClient(GartedorAPI.NeoExpense), refitSettings);
             }
 
             // Fire-and-forget. It runs on every call that gets this far, including each
@@ -244,7 +249,7 @@ namespace GARTEDOR.Mobile.Services
 
             if (NeoNotificationsApi is null)
             {
-                NeoNotificationsApi = RestService.For<IKDSNeoNotificationsApi>(SetupNativeClient(GartedorAPI.NeoNotifications));
+                NeoNotificationsApi = RestService.For<IKDSNeoNotificationsApi>(SetupNativeClient(GartedorAPI.NeoNotifications), refitSettings);
             }
         }
 
@@ -533,9 +538,9 @@ namespace GARTEDOR.Mobile.Services
                            // The three base clients are rebuilt on every attempt so that they use
                            // the BaseURI as it is now, which may have been set after construction.
                            // This also replaces the static clients used by every instance.
-                           PingApi = RestService.For<IKDSPingApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: false));
-                           BaseApi = RestService.For<IKDSBaseApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: true));
-                           MaintenanceApi = RestService.For<IKDSMaintenanceApi>(SetupNativeClient(GartedorAPI.NeoMaintenance, useCookieService: false));
+                           PingApi = RestService.For<IKDSPingApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: false), refitSettings);
+                           BaseApi = RestService.For<IKDSBaseApi>(SetupNativeClient(GartedorAPI.Base, useCookieService: true), refitSettings);
+                           MaintenanceApi = RestService.For<IKDSMaintenanceApi>(SetupNativeClient(GartedorAPI.NeoMaintenance, useCookieService: false), refitSettings);
                            TokenModel tokenModel = await BaseApi.TokenAccessActivation(activationModel);
                            IsConnected = true;
                            return new RestResponseModel<TokenModel>(tokenModel);

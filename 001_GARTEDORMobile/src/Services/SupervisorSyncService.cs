@@ -19,7 +19,7 @@ namespace GARTEDOR.Mobile.Services
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public bool IsRefreshingData { get; private set; }
+        public bool IsRefreshingData { get; set; }
         public DateTime LastSyncTime { get; set; }
 
         private List<SupervisionPendingItemModel> PendingItems { get; set; }

@@ -8,15 +8,12 @@ namespace GARTEDOR.Mobile.ViewModels
 	using System.Threading.Tasks;
 	using System.Windows.Input;
 	using Dialogs;
-	using Dialogs.XamarinDialogService;
 	using GARTEDOR.Mobile.Core;
-	using GARTEDOR.Mobile.IoC;
 	using GARTEDOR.Mobile.Services;
 	using Models;
 	using Models.Args;
 	using Polly;
 	using Refit;
-	using Rg.Plugins.Popup.Extensions;
 	using Xamarin.Forms;
 
 	public class AccountSyncViewModel : ViewModel

@@ -21,7 +21,6 @@ namespace GARTEDOR.Mobile.ViewModels
         private ICommand noQR;
         private ICommand goToQr;
         private ICommand next;
-        private ICommand _default;
         private TokenModel _activationToken;
         private ObservableRangeCollection<HowToModel> _howToList = new ObservableRangeCollection<HowToModel>();
         private ICommand _autoActivateCommand;
@@ -63,16 +62,7 @@ namespace GARTEDOR.Mobile.ViewModels
             }
         }
 
-        public ICommand DefaultCommand
-        {
-            get => _default;
-            set
-            {
-                if (Equals(_default, value)) return;
-                _default = value;
-                OnPropertyChanged(nameof(DefaultCommand));
-            }
-        }
+        public override ICommand DefaultCommand => NextCommand;
 
         public ObservableRangeCollection<HowToModel> HowToList
         {
@@ -119,7 +109,6 @@ namespace GARTEDOR.Mobile.ViewModels
         {
             GoToQRCommand = new Command(async () => await Navigation.PopModalAsync(false));
             NextCommand = new Command(async () => await Activate(false));
-            DefaultCommand = NextCommand;
 
             #region HowToList
 

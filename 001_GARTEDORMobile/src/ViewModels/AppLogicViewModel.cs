@@ -5,15 +5,12 @@ using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Autofac;
-using GARTEDOR.Mobile.Constants;
 using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Dialogs;
-using GARTEDOR.Mobile.Extensions;
 using GARTEDOR.Mobile.Models.Args;
 using GARTEDOR.Mobile.Resources;
 using GARTEDOR.Mobile.Services;
 using Xamarin.Forms;
-using Extensions = GARTEDOR.Mobile.Extensions.Extensions;
 
 namespace GARTEDOR.Mobile.ViewModels
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using GARTEDOR.Mobile.Core;
+using GARTEDOR.Mobile.Dialogs;
 using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.Views.Controls;
@@ -324,7 +325,7 @@ namespace GARTEDOR.Mobile.ViewModels
         {
             // No load while the app is suspended or not activated. The state is also left unreset,
             // so the pending action is kept for later.
-            if (App.IsSuspended || Settings.ActivationState == ActivationStates.Missing)
+            if (App.IsSuspended || Settings.ActivationState == ActivationState.NotActivated)
             {
                 return;
             }

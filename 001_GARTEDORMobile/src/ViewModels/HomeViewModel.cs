@@ -1,7 +1,6 @@
 using Autofac;
 using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Dialogs;
-using GARTEDOR.Mobile.Helpers;
 using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Models.Args;
 using GARTEDOR.Mobile.Resources;
@@ -9,7 +8,6 @@ using GARTEDOR.Mobile.Services;
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
-using Xamarin.Auth;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -645,7 +643,7 @@ namespace GARTEDOR.Mobile.ViewModels
                         TripService.SelectedUserTrip = trip;
 
                         NeoWebViewModel nvm = App.Container.Resolve<NeoWebViewModel>();
-                        nvm.Init(new NeoWebViewModelArg(showLeftBarButton: true, neoType: NeoWebType.MyTrips));
+                        nvm.Init(new NeoWebViewModelArg(showBack: true, neoType: NeoWebType.MyTrips));
 
                         await Navigation.PushModalAsync(nvm);
                     });
@@ -676,11 +674,11 @@ namespace GARTEDOR.Mobile.ViewModels
                     {
                         IsBusy = true;
 
-                        // A Travel item opens the trip supervision view. Every other supervision
+                        // A Trip item opens the travel supervision view. Every other supervision
                         // type falls back to the expense view. The state must be set before
                         // SupervisorViewModel is pushed.
-                        App.SupervisionWebViewState = (arg as SupervisionPendingItemModel).Type == SupervisionType.Travel
-                            ? SupervisionWebViewStates.Trip : SupervisionWebViewStates.Expense;
+                        App.SupervisionWebViewState = (arg as SupervisionPendingItemModel).Type == SupervisionType.Trip
+                            ? SupervisionWebViewStates.Travel : SupervisionWebViewStates.Expense;
 
                         await Navigation.PushModalAsync(typeof(SupervisorViewModel));
 
@@ -747,8 +745,8 @@ namespace GARTEDOR.Mobile.ViewModels
                     HomePageMenuPopupViewModel homePageViewModel = PageLocator.CreateViewModel<HomePageMenuPopupViewModel>();
 
                     await Navigation.ShowPopupAsync(homePageViewModel,
-                        shouldUseAnimation: true,
-                        caller: null);
+                        isAnimated: true,
+                        args: null);
                 });
             });
 

@@ -1,4 +1,3 @@
-using AppResources = GARTEDOR.Mobile.Resources.AppResources;
 using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.Views.Controls.ContentViews;
 using System;

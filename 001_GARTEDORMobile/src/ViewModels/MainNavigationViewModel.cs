@@ -196,7 +196,7 @@ namespace GARTEDOR.Mobile.ViewModels
                 {
                     var search = locator.CreateViewModel<OnlineMenuItemViewModel>();
                     search.ViewModelType = typeof(NeoWebViewModel);
-                    search.ViewModelParameters = new NeoWebViewModelArg(false, neoWebType: NeoWebType.Booking);
+                    search.ViewModelParameters = new NeoWebViewModelArg(false, neoType: NeoWebType.Booking);
                     search.Text = Resource.Tab_Search;
                     search.TabName = "SearchTab";
                     search.Image = TabImageResources.Search;
@@ -218,7 +218,7 @@ namespace GARTEDOR.Mobile.ViewModels
 				{
                     var expenses = locator.CreateViewModel<OnlineMenuItemViewModel>();
                     expenses.ViewModelType = typeof(ExpenseNeoWebViewModel);
-                    expenses.ViewModelParameters = new NeoWebViewModelArg(false, neoWebType: NeoWebType.Expense);
+                    expenses.ViewModelParameters = new NeoWebViewModelArg(false, neoType: NeoWebType.Expense);
                     expenses.Text = Resource.Tab_MyExpenses;
                     expenses.TabName = "MyExpensesTab";
                     expenses.Image = TabImageResources.ExpenseBox;

@@ -161,7 +161,7 @@ namespace GARTEDOR.Mobile.ViewModels
             // ViewModelType and ViewModelParameters are read when the command runs, not when it is
             // built, so setting them after construction still takes effect.
             ItemCommand = new Command(async () =>
-                        await Navigation.NavigateAsync(ViewModelType, parameter: ViewModelParameters));
+                        await Navigation.NavigateAsync(ViewModelType, args: ViewModelParameters));
 
             // Only users without NeoExpense have the entry tied to connectivity; for the rest
             // IsControlEnabled stays at its initial true.

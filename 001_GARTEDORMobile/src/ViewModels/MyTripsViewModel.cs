@@ -177,7 +177,7 @@ namespace GARTEDOR.Mobile.ViewModels
                     // The trip is looked up by Id in FutureTrips, so the service holds its own
                     // instance rather than the tapped one; with no match it becomes null.
                     TripService.SelectedUserTrip = TripService?.FutureTrips?.Where(x => x.Id == (param as TripModel)?.Id)?.FirstOrDefault();
-                    await Navigation.NavigateAsync(typeof(NeoWebViewModel), parameter: new NeoWebViewModelArg(true, NeoWebType.MyTrips));
+                    await Navigation.NavigateAsync(typeof(NeoWebViewModel), args: new NeoWebViewModelArg(true, NeoWebType.MyTrips));
                 });
             });
 
@@ -251,7 +251,7 @@ namespace GARTEDOR.Mobile.ViewModels
                         // is posted to the main thread.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
-                            await Extensions.ShowBannerToast(gartedorResultModel.Message, TimeSpan.FromSeconds(1), gartedorResultModel.ResultType);
+                            await GARTEDOR.Mobile.Dialogs.Extensions.ShowBannerToast(gartedorResultModel.Message, TimeSpan.FromSeconds(1), gartedorResultModel.ResultType);
                         });
                     }
                 }

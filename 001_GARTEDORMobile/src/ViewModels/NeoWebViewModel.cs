@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using GARTEDOR.Mobile.Core;
+using GARTEDOR.Mobile.Dialogs;
 using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Models.Args;
 using GARTEDOR.Mobile.Services;
@@ -407,14 +408,6 @@ namespace GARTEDOR.Mobile.ViewModels
         {
             if (App.IsSuspended) return;
             if (Settings.ActivationState == ActivationState.NotActivated) return;
-
-            // No client service type means there is no backend to sign in to, so the overlay is
-            // shown instead of an error.
-            if (Client.CurrentClientServiceType == ClientServiceType.None)
-            {
-                ShouldShowNoConnectionOverlay = true;
-                return;
-            }
 
             // Every load goes through cookie renewal, which sets TargetUri and CookieContainer and
             // so triggers navigation.

@@ -150,7 +150,7 @@ namespace GARTEDOR.Mobile.ViewModels
         }
         public override bool Validate()
         {
-            Extensions.VibrateFor();
+            Core.Extensions.VibrateFor();
 
             this.ResetHelpers();
             

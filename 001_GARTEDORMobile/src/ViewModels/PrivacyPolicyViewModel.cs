@@ -13,10 +13,10 @@ namespace GARTEDOR.Mobile.ViewModels
         /// These are the locales the policy address is built for. Anything else falls back to its
         /// base language, or to English.
         /// </summary>
-        private readonly string[] supportedLanguages = { "da", "de", "es", "fi", "fr", "fr-CA", "it", "nb", "nl", "pt", "sv", "en", "en-GB" };
+        private static readonly string[] supportedLanguages = { "da", "de", "es", "fi", "fr", "fr-CA", "it", "nb", "nl", "pt", "sv", "en", "en-GB" };
 
         
-        public string Url => GetLocalisedUrl();
+        public string Url => $"https://policies.example/legal/privacy_policy_{GetLocale(countryCode)}.html";
 
         private string countryCode;
 
@@ -51,7 +51,7 @@ namespace GARTEDOR.Mobile.ViewModels
             this.countryCode = settingsService?.UserSettings?.Language ?? Resource.Culture?.TwoLetterISOLanguageName;
         }
 
-        private string GetLocalisedUrl()
+        internal static string GetLocale(string countryCode)
         {
 
             string locale;
@@ -72,7 +72,7 @@ namespace GARTEDOR.Mobile.ViewModels
             }
 
             // Lowercased so that "fr-CA" becomes "fr-ca" in the file name.
-            return $"https://policies.example/legal/privacy_policy_{locale.ToLower()}.html";
+            return locale.ToLower();
 
         }
 

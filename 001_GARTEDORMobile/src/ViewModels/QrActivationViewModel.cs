@@ -3,7 +3,6 @@ using GARTEDOR.Mobile.Dialogs;
 using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Resources;
 using GARTEDOR.Mobile.Services;
-using Plugin.Fingerprint.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -167,7 +166,7 @@ namespace GARTEDOR.Mobile.ViewModels
                     ClientID = values[1];
                     ActivationCode = values[0];
 
-                    await Activate(isQrActivation: true);
+                    await Activate(QRUsed: true);
                 }
                 catch(System.Exception e) {
                     App.LogNativeError(nameof(QrActivationViewModel) + "." + nameof(OnScanQR), e);

@@ -195,9 +195,9 @@ namespace GARTEDOR.Mobile.ViewModels
                 // Only a success callback is given, so cancelling the PIN page leaves the setting
                 // unchanged. The callback inverts the stored value, not the switch state.
                 await Navigation.PushModalAsync(typeof(PinVerificationViewModel), null, new PinVerificationViewModelArg(
-                    title: string.Format(Resource.Title_ActivatePinView, availableBiometricType),
+                    viewTitle: string.Format(Resource.Title_ActivatePinView, availableBiometricType),
                     hint: string.Format(Resource.ActivatePinView_Hint_Label, availableBiometricType),
-                    successfulCallback: () => Settings.EnableBiometrics(!Settings.IsBiometricsEnabled)));
+                    success: () => Settings.EnableBiometrics(!Settings.IsBiometricsEnabled)));
             });
         }
 

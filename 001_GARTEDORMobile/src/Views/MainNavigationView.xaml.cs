@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GARTEDOR.Mobile.Views
 {
-    [XamlFilePath("Views/MainNavigationView.xaml")]
     public partial class MainNavigationView : GARTEDOR.Mobile.Views.Controls.GenericBottomTabbedPage, IView<MainNavigationViewModel>
     {
         public MainNavigationViewModel ViewModel

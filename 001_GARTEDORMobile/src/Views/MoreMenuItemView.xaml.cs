@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GARTEDOR.Mobile.Views
 {
-    [XamlFilePath("Views/MoreMenuItemView.xaml")]
 	public partial class MoreMenuItemView : BaseContentPage
 	{
 		public MoreMenuItemView ()

@@ -131,7 +131,7 @@ namespace GARTEDOR.Mobile.Views
 
             // A TryAgain message from the invalid-PIN popup clears the active stage in the same
             // way as the clear button.
-            MessagingCenter.Subscribe<InvalidPinPopupViewModel>(this, nameof(InvalidPinPopupViewModel.TryAgain), (args) => ClearPassword());
+            MessagingCenter.Subscribe<InvalidPinPopupViewModel>(this, Constants.MSG_TRYAGAIN_PIN, (args) => ClearPassword());
 
             clearButton.Command = ClearPasswordCommand;
             
@@ -430,7 +430,7 @@ namespace GARTEDOR.Mobile.Views
                     // After a match, a TryAgain message from the invalid-PIN popup no longer
                     // clears the entry. The subscription made in the constructor is dropped only
                     // here.
-                    MessagingCenter.Unsubscribe<InvalidPinPopupViewModel>(this, nameof(InvalidPinPopupViewModel.TryAgain));
+                    MessagingCenter.Unsubscribe<InvalidPinPopupViewModel>(this, Constants.MSG_TRYAGAIN_PIN);
                 }
             }
         }

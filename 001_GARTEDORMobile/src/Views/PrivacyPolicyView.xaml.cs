@@ -5,7 +5,6 @@ using GARTEDOR.Mobile.Views.Controls;
 
 namespace GARTEDOR.Mobile.Views
 {
-	[XamlFilePath("Views/Account/PrivacyPolicyView.xaml")]
 	public partial class PrivacyPolicyView : BaseContentPage, IView<PrivacyPolicyViewModel>
     {
 		PrivacyPolicyViewModel viewModel;
@@ -36,7 +35,7 @@ namespace GARTEDOR.Mobile.Views
 		/// <summary>
 		/// The view model's answer decides: true keeps this page open.
 		/// </summary>
-		protected override bool OnBackButtonPressed() => ViewModel.OnBackButtonPressed();
+		protected override bool OnBackButtonPressed() => ViewModel.OnBackButtonPressed(null);
 
     }
 }

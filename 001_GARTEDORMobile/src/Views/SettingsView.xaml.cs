@@ -5,7 +5,6 @@ using GARTEDOR.Mobile.Views.Controls;
 
 namespace GARTEDOR.Mobile.Views
 {
-	[XamlFilePath("Views/Account/SettingsView.xaml")]
 	public partial class SettingsView : BaseContentPage, IView<SettingsViewModel>
 	{
 		SettingsViewModel viewModel;
@@ -35,6 +34,6 @@ namespace GARTEDOR.Mobile.Views
 				ViewModel = BindingContext as SettingsViewModel;
 		}
 
-		protected override bool OnBackButtonPressed() => ViewModel.OnBackButtonPressed();
+		protected override bool OnBackButtonPressed() => ViewModel.OnBackButtonPressed(null);
     }
 }

@@ -45,8 +45,6 @@ namespace GARTEDOR.Mobile.Droid
             base.OnCreate(savedInstanceState);
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
 
-            HandleApplink(Intent);
-
             CookieManager cookieManager = CookieManager.Instance;
             cookieManager.SetAcceptCookie(true);
 
@@ -55,6 +53,8 @@ namespace GARTEDOR.Mobile.Droid
             WebView.SetWebContentsDebuggingEnabled(true);
 
             InitRenderers(savedInstanceState);
+
+            HandleApplink(Intent);
 
 
             var rootPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -196,8 +196,7 @@ namespace GARTEDOR.Mobile.Droid
         {
             try
             {
-                var alert =
-                    new DialogService()?
+                new DialogService()?
                     .Alert(
                         new AlertConfig()?
                         .SetMessage(GARTEDOR.Mobile.Resources.Resource.AndroidUnsupported_Applink_Message));
@@ -264,7 +263,7 @@ namespace GARTEDOR.Mobile.Droid
 
         private void ResetIconBadgeClearNotifications()
         {
-            NotificationService.badgeNumber = 0;
+            GARTEDOR.Mobile.Services.NotificationService.badgeNumber = 0;
             Plugin.Badge.CrossBadge.Current.ClearBadge();
 
             NotificationManagerCompat notificationManager = NotificationManagerCompat.From(this);

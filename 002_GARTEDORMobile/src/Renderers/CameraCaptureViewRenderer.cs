@@ -14,6 +14,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Camera = Android.Hardware.Camera;
 
+[assembly: ExportRenderer(typeof(CameraCaptureView), typeof(CameraCaptureViewRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     public class CameraCaptureViewRenderer : ViewRenderer<CameraCaptureView, global::Android.Views.View>, TextureView.ISurfaceTextureListener, Android.Hardware.Camera.IAutoFocusCallback
@@ -96,7 +98,7 @@ namespace GARTEDOR.Mobile.Renderers
                 textureView.SurfaceTextureListener = this;
                 textureView.Click += (sender, e) =>
                 {
-                    if (Element.CropMode == KcrModes.CameraView)
+                    if (Element.CropMode == KcrModes.Capture)
                     {
                         HandleAutoFocus();
                     }
@@ -218,12 +220,12 @@ namespace GARTEDOR.Mobile.Renderers
                 Element.PhotoInBytes = imageStream.ToArray();
             }
 
-            Element.CropMode = KcrModes.CropView;
+            Element.CropMode = KcrModes.Crop;
         }
 
         private void ResetCaptureMode()
         {
-            Element.CropMode = KcrModes.CameraView;
+            Element.CropMode = KcrModes.Capture;
             camera.StartPreview();
             HandleAutoFocus();
         }

@@ -7,6 +7,8 @@ using GARTEDOR.Mobile.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CustomEntry), typeof(CustomEntryRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     /// <summary>

@@ -8,7 +8,6 @@ using Xamarin.Forms.Platform.Android;
 using Object = Java.Lang.Object;
 using ListView = Android.Widget.ListView;
 using Android.Widget;
-using Android.Views.Animations;
 using System.Collections.Concurrent;
 using Android.OS;
 

@@ -8,9 +8,10 @@ using Xamarin.Forms.Platform.Android;
 using Object = Java.Lang.Object;
 using ListView = Android.Widget.ListView;
 using Android.Widget;
-using Android.Views.Animations;
 using System.Collections.Concurrent;
 using Android.OS;
+
+[assembly: ExportCell(typeof(FastCell), typeof(GARTEDOR.Mobile.Renderers.FastCellRenderer))]
 
 namespace GARTEDOR.Mobile.Renderers
 {

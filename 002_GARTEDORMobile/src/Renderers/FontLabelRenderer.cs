@@ -3,6 +3,8 @@ using GARTEDOR.Mobile.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(FontLabel), typeof(GARTEDOR.Mobile.Renderers.FontLabelRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     public class FontLabelRenderer : LabelRenderer

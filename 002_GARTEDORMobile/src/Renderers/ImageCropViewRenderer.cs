@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Android.Widget.Button;
 
+[assembly: ExportRenderer(typeof(ImageCropView), typeof(ImageCropViewRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     public class ImageCropViewRenderer : ViewRenderer<ImageCropView, CropImageView>

@@ -3,6 +3,8 @@ using Xamarin.Forms;
 using GARTEDOR.Mobile.Views.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(OnboardingLabel), typeof(GARTEDOR.Mobile.Renderers.OnboardingLabelRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     public class OnboardingLabelRenderer : FontLabelRenderer

@@ -5,6 +5,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using WebUtility = System.Net.WebUtility;
 
+[assembly: ExportRenderer(typeof(PdfWebView), typeof(GARTEDOR.Mobile.Renderers.PdfWebViewRenderer))]
+
 namespace GARTEDOR.Mobile.Renderers
 {
     public class PdfWebViewRenderer : WebViewRenderer

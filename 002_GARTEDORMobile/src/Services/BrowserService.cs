@@ -11,6 +11,8 @@ using Xamarin.Forms.Platform.Android;
 using Application = Android.App.Application;
 using Uri = System.Uri;
 
+[assembly: Dependency(typeof(GARTEDOR.Mobile.Services.BrowserService))]
+
 namespace GARTEDOR.Mobile.Services
 {
     /// <summary>

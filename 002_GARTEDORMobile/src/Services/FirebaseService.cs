@@ -3,6 +3,8 @@ using Firebase.Messaging;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(GARTEDOR.Mobile.Services.FirebaseService))]
+
 namespace GARTEDOR.Mobile.Services
 {
     public class FirebaseService : IFirebaseService

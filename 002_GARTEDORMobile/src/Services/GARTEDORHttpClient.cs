@@ -11,6 +11,8 @@ using System.Net.Http.Headers;
 using System.Net;
 using System.Threading.Tasks;
 
+[assembly: Dependency(typeof(GARTEDORHttpClient))]
+
 namespace GARTEDOR.Mobile.Services
 {
     public class GARTEDORHttpClient : IKDSHttpClient

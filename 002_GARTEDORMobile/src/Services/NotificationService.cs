@@ -92,7 +92,7 @@ namespace GARTEDOR.Mobile.Services
             pusher.PushNotification(this.customTitle, this.customBody);
 
             // Increase app badge number
-            CrossBadge.Current.SetBadge(NotificationService.badgeNumber++);
+            CrossBadge.Current.SetBadge(++badgeNumber);
         }
 
         public override void OnNewToken(string token)

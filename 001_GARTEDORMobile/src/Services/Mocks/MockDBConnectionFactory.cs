@@ -1,4 +1,4 @@
-using SQLite.Net;
+using SQLite;
 using System;
 
 namespace GARTEDOR.Mobile.Services.Mocks

@@ -2,6 +2,7 @@ using GARTEDOR.Mobile.Models;
 using GARTEDOR.Mobile.Models.Requests;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -16,6 +17,8 @@ namespace GARTEDOR.Mobile.Services.Mocks
         public MockRestClientService()
         {
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Both accessors throw, so even assigning a client type cannot be used to set up this

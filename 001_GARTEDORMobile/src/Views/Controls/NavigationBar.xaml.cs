@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using System.Runtime.CompilerServices;
 using GARTEDOR.Mobile.ViewModels;
-using GARTEDOR.Mobile.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

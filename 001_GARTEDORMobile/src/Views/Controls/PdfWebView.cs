@@ -18,7 +18,7 @@ namespace GARTEDOR.Mobile.Views.Controls
                     return;
                 }
                 SetValue(UriProperty, value);
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(Uri));
             }
         }
 

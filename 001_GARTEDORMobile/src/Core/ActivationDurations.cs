@@ -1,0 +1,7 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum ActivationDurations
+    {
+        OneMonth
+    }
+}

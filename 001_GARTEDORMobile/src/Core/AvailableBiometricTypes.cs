@@ -1,0 +1,13 @@
+namespace GARTEDOR.Mobile.Core
+{
+    /// <summary>
+    /// Fingerprint means the same sensor as TouchId.
+    /// </summary>
+    public enum AvailableBiometricTypes
+    {
+        None = 0,
+        TouchId,
+        FaceId,
+        Fingerprint
+    }
+}

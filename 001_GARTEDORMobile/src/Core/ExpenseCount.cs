@@ -1,0 +1,8 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum ExpenseCount
+    {
+        Box,
+        ReportsDraft
+    }
+}

@@ -1,0 +1,9 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum MenuOptionType
+    {
+        TakePhoto,
+        PickPhoto,
+        PickPDF
+    }
+}

@@ -1,0 +1,7 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum NeoImageFormats
+    {
+        Jpeg
+    }
+}

@@ -1,0 +1,11 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum NeoWebType
+    {
+        Booking,
+        Supervisor,
+        MyTrips,
+        AutoExpense,
+        Expense
+    }
+}

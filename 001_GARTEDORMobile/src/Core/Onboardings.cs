@@ -1,0 +1,9 @@
+namespace GARTEDOR.Mobile.Core
+{
+    public enum Onboardings
+    {
+        Generic,
+        Detailed,
+        Biometrics
+    }
+}

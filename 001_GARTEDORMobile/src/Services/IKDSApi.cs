@@ -1,0 +1,9 @@
+namespace GARTEDOR.Mobile.Services
+{
+    /// <summary>
+    /// Marks the Refit interfaces of the back office.
+    /// </summary>
+    public interface IKDSApi
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using GARTEDOR.Mobile.Views.Controls;
+
+namespace GARTEDOR.Mobile.Views
+{
+    public partial class InvalidPinPopup : BaseContentPage
+    {
+        public InvalidPinPopup()
+        {
+            InitializeComponent();
+        }
+    }
+}

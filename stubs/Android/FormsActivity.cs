@@ -1,0 +1,134 @@
+// Stands in for Xamarin.Forms.Platform.Android.FormsAppCompatActivity: the activity that hosts a Forms app. It makes the app current and
+// starts it, shows its main page and the modal pages pushed over it (each page shown gets its renderer and Appearing, each page hidden
+// Disappearing), and tells the app when it goes to sleep (pause) and comes back (resume).
+using System.ComponentModel;
+using System.Linq;
+using Android.OS;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
+    {
+        readonly System.Collections.Generic.HashSet<Page> watched = new System.Collections.Generic.HashSet<Page>();
+        Xamarin.Forms.Application application;
+        bool paused;
+
+        // The page on screen: the top modal page, or else the main page.
+        Page Shown => application.NavigationProxy.ModalStack.LastOrDefault() ?? application.MainPage;
+
+        protected void LoadApplication(Xamarin.Forms.Application application)
+        {
+            this.application = application ?? throw new System.ArgumentNullException(nameof(application));
+            Xamarin.Forms.Application.SetCurrentApplication(application);
+            application.PropertyChanging += OnApplicationPropertyChanging;
+            application.PropertyChanged += OnApplicationPropertyChanged;
+            application.ModalPushing += OnModalPushing;
+            application.ModalPushed += OnModalPushed;
+            application.ModalPopped += OnModalPopped;
+            Show(Shown);
+            application.SendStart();
+        }
+
+        // The page shown gets its renderer, as does the page a container (navigation or tabbed page) shows, and appears.
+        void Show(Page page)
+        {
+            for (var shown = page; shown != null; shown = (shown as IPageContainer<Page>)?.CurrentPage)
+            {
+                Platform.CreateRendererWithContext(shown, this);
+                Watch(shown);
+            }
+            page?.SendAppearing();
+        }
+
+        // Pages pushed on a navigation page, or a tab chosen, take the place of the page shown before.
+        void Watch(Page container)
+        {
+            if (container is NavigationPage navigation && watched.Add(container))
+            {
+                navigation.Pushed += (s, e) =>
+                {
+                    var stack = navigation.Navigation.NavigationStack;
+                    stack[stack.Count - 2].SendDisappearing();
+                    Show(e.Page);
+                };
+                navigation.Popped += (s, e) =>
+                {
+                    e.Page.SendDisappearing();
+                    Show(navigation.CurrentPage);
+                };
+                navigation.PoppedToRoot += (s, e) =>
+                {
+                    ((PoppedToRootEventArgs)e).PoppedPages.LastOrDefault()?.SendDisappearing();
+                    Show(navigation.CurrentPage);
+                };
+            }
+            else if (container is TabbedPage tabs && watched.Add(container))
+            {
+                tabs.PropertyChanging += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(TabbedPage.CurrentPage))
+                    {
+                        tabs.CurrentPage?.SendDisappearing();
+                    }
+                };
+                tabs.CurrentPageChanged += (s, e) => Show(tabs.CurrentPage);
+            }
+        }
+
+        void OnApplicationPropertyChanging(object sender, PropertyChangingEventArgs e)
+        {
+            if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
+            {
+                Shown?.SendDisappearing();
+            }
+        }
+
+        void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
+            {
+                Show(Shown);
+            }
+        }
+
+        void OnModalPushing(object sender, ModalPushingEventArgs e) => Shown?.SendDisappearing();
+
+        void OnModalPushed(object sender, ModalPushedEventArgs e) => Show(e.Modal);
+
+        void OnModalPopped(object sender, ModalPoppedEventArgs e)
+        {
+            e.Modal.SendDisappearing();
+            Show(Shown);
+        }
+
+        protected internal override void OnPause()
+        {
+            base.OnPause();
+            paused = true;
+            application?.SendSleep();
+        }
+
+        protected internal override void OnResume()
+        {
+            base.OnResume();
+            if (paused)
+            {
+                paused = false;
+                application?.SendResume();
+            }
+        }
+
+        protected internal override void OnDestroy()
+        {
+            if (application != null)
+            {
+                application.PropertyChanging -= OnApplicationPropertyChanging;
+                application.PropertyChanged -= OnApplicationPropertyChanged;
+                application.ModalPushing -= OnModalPushing;
+                application.ModalPushed -= OnModalPushed;
+                application.ModalPopped -= OnModalPopped;
+            }
+            base.OnDestroy();
+        }
+    }
+}
