@@ -65,8 +65,10 @@ namespace GARTEDOR.Mobile.Views.Controls
 
         void UpdateColors()
         {
-            BackgroundColor = FillColor.MultiplyAlpha(InnerCoulorOpacity);
-            BorderColor = OutlineColor.MultiplyAlpha(OuterCoulorOpacity);
+            BackgroundColor = Fade(FillColor, InnerCoulorOpacity);
+            BorderColor = Fade(OutlineColor, OuterCoulorOpacity);
         }
+
+        static Color Fade(Color color, double opacity) => color.IsDefault ? color : color.MultiplyAlpha(opacity);
     }
 }
