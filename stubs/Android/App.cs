@@ -49,9 +49,9 @@ namespace Android.App
         // The OS starts the process the first time one of the app's components runs; the app's data folder (Personal) is there from its install.
         internal static void Start(System.Reflection.Assembly app)
         {
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             if (Context == null)
             {
-                Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
                 Package = new AppPackage(app);
                 Context = new Application();
             }

@@ -4,11 +4,16 @@ using Xamarin.Forms;
 namespace GARTEDOR.Mobile.Views.Controls
 {
     /// <summary>
-    /// Base of the app's pages: hands appearing, disappearing and the back button to the
-    /// IViewModel bound to the page.
+    /// Base of the app's pages: titled with the view model's ViewTitle; hands appearing,
+    /// disappearing and the back button to the IViewModel bound to the page.
     /// </summary>
     public class BaseContentPage : ContentPage
     {
+        public BaseContentPage()
+        {
+            this.SetBinding(TitleProperty, nameof(ViewModel.ViewTitle));
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

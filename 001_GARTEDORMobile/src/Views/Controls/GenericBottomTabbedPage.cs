@@ -17,7 +17,7 @@ namespace GARTEDOR.Mobile.Views.Controls
     public class GenericBottomTabbedPage : TabbedPage
     {
         public static readonly BindableProperty TabCollectionProperty = BindableProperty.Create(nameof(TabCollection), typeof(IEnumerable), typeof(GenericBottomTabbedPage), null,
-            propertyChanged: (bindable, oldValue, newValue) => ((GenericBottomTabbedPage)bindable).OnTabCollectionChanged(oldValue as INotifyCollectionChanged, newValue as INotifyCollectionChanged));
+            propertyChanged: (bindable, oldValue, newValue) => ((GenericBottomTabbedPage)bindable).FollowTabCollection(oldValue as INotifyCollectionChanged, newValue as INotifyCollectionChanged));
 
         public IEnumerable TabCollection
         {
@@ -59,7 +59,7 @@ namespace GARTEDOR.Mobile.Views.Controls
             (BindingContext as IViewModel)?.OnDisappearing();
         }
 
-        void OnTabCollectionChanged(INotifyCollectionChanged oldCollection, INotifyCollectionChanged newCollection)
+        void FollowTabCollection(INotifyCollectionChanged oldCollection, INotifyCollectionChanged newCollection)
         {
             if (oldCollection != null)
                 oldCollection.CollectionChanged -= TabCollection_CollectionChanged;
