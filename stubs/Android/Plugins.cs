@@ -93,7 +93,14 @@ namespace Xamarin.Essentials
             get { lock (grantResults) return new Dictionary<string, Permission>(grantResults); }
         }
 
-        public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
+        // Essentials learns here which device and app it runs in.
+        public static void Init(Activity activity, Bundle bundle)
+        {
+            CurrentActivity = activity;
+            AppInfo.PackageName = activity.PackageName;
+            DeviceInfo.Platform = DevicePlatform.Android;
+            DeviceInfo.Version = new System.Version(Build.VERSION.Release + ".0");
+        }
 
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {

@@ -6,7 +6,13 @@ using System.Reflection;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Autofac;
+using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Droid;
+using GARTEDOR.Mobile.Services;
+using GARTEDOR.Mobile.ViewModels;
+using GARTEDOR.Mobile.Views;
+using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
 using Xunit;
 using XApplication = Xamarin.Forms.Application;
@@ -37,14 +43,20 @@ namespace GARTEDOR.Mobile.Tests
         }
 
         /// <summary>
-        /// A new app process has no Forms services yet: drop the instances DependencyService keeps from an earlier start.
+        /// A new app process has no Forms services yet: drop the instances DependencyService keeps from an earlier start,
+        /// the message subscribers of the earlier start's objects, and its static REST clients.
         /// </summary>
         static void NewProcess()
         {
+            ((IDictionary)typeof(MessagingCenter).GetField("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MessagingCenter.Instance)).Clear();
             var field = typeof(DependencyService).GetField("DependencyImplementations", BindingFlags.NonPublic | BindingFlags.Static);
             foreach (var data in ((IDictionary)field.GetValue(null)).Values)
             {
-                data.GetType().GetProperty("GlobalInstance")?.SetValue(data, null);
+                data?.GetType().GetProperty("GlobalInstance")?.SetValue(data, null);
+            }
+            foreach (var api in typeof(RestClientProdService).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(IKDSApi).IsAssignableFrom(f.FieldType)))
+            {
+                api.SetValue(null, null);
             }
         }
 
@@ -78,5 +90,41 @@ namespace GARTEDOR.Mobile.Tests
         }
 
         public static TPage WaitForScreen<TPage>() where TPage : Page => WaitFor(() => Screen as TPage);
+
+        public static void WaitUntil(Func<bool> condition, int seconds = 20) => WaitFor(() => condition() ? "" : null, seconds);
+
+        /// <summary>The view model of the page on screen once it is a TPage, as its bindings see it.</summary>
+        public static TViewModel ViewModelOf<TPage, TViewModel>() where TPage : Page where TViewModel : class =>
+            WaitFor(() => (Screen as TPage)?.BindingContext as TViewModel);
+
+        /// <summary>Waits for a device dialog with the text as its message or title and taps its button.</summary>
+        public static void TapDialog(string text, DialogButtonType button = DialogButtonType.Positive) =>
+            WaitFor(() => DeviceScreen.Dialogs.OfType<AlertDialog>().LastOrDefault(d => d.Message == text || d.Title == text)).Tap(button);
+
+        /// <summary>
+        /// Types a good PIN twice on PinSetupView, closes the onboarding of the first sync at once, then the maintenance notice
+        /// of the back-office server (the demo back end has none) with "do not remind", and waits for the main tabs (Home).
+        /// </summary>
+        public static void SetPinAndSync(string pin)
+        {
+            var pinSetup = ViewModelOf<PinSetupView, PinSetupViewModel>();
+            pinSetup.Pin1 = pin;
+            pinSetup.Pin2 = pin;
+            var sync = ViewModelOf<AccountSyncView, AccountSyncViewModel>();
+            WaitUntil(() => sync.OnboardingVM.ShowOnboarding);
+            sync.OnboardingVM.CloseOnboardingCommand.Execute(null);
+            if (App.Container.Resolve<IRestClientService>().CurrentClientServiceType == RestClientServiceTypes.Prod)
+            {
+                var notice = ViewModelOf<ScheduledMaintenancePopup, ScheduledMaintenancePopupViewModel>();
+                notice.DoNotRemindChecked = true;
+                notice.CloseScheduledMaintenancePopupCommand.Execute(null);
+            }
+            WaitForScreen<HomeView>();
+        }
+
+        /// <summary>The back-office server on a free port; TenantUrl is the client id that reaches its tenant acme.</summary>
+        public static WebApplication StartBackOffice() => BackOffice.BackOfficeServer.Start("http://127.0.0.1:0");
+
+        public static string TenantUrl(WebApplication server) => server.Urls.First() + "/acme";
     }
 }

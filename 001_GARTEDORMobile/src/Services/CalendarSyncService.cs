@@ -593,7 +593,7 @@ namespace GARTEDOR.Mobile.Services
                 // Tasks are created unstarted. The throttled helper starts them with a limit of 1.
                 slicesToSend.ForEach
                 (
-                    slice => uploadSlicetasks.Add(new Task(async () => await this.SendSlice(slicesToSend, slice, cancellationToken)))
+                    slice => uploadSlicetasks.Add(new Task(() => this.SendSlice(slicesToSend, slice, cancellationToken).Wait()))
                 );
 
                 await uploadSlicetasks.StartAndWaitAllThrottledAsync(1);

@@ -110,15 +110,15 @@ namespace GARTEDOR.Mobile.Services
         });
 
         /// <summary>
-        /// Replaces the whole screen, modal pages included. A tabbed main page is the view model's
-        /// own page; any other is put in a navigation stack.
+        /// Replaces the whole screen, modal pages included; a popup on top stays open over the new
+        /// page. A tabbed main page is the view model's own page; any other is put in a navigation stack.
         /// </summary>
         public async Task SetMainPage(Type viewModelType, bool isTabbed = false)
         {
             var page = CreatePage(viewModelType, null, null);
             if (Application.Current.MainPage != null)
             {
-                while (HasModal)
+                while (HasModal && !(AppNavigation.ModalStack.Last().BindingContext is PopupViewModel))
                     await AppNavigation.PopModalAsync(false);
             }
 

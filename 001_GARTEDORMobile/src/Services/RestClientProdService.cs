@@ -281,7 +281,7 @@ namespace GARTEDOR.Mobile.Services
             Uri baseUri = settingsService.BaseURI;
 
             if (baseUri != null && baseUri.IsAbsoluteUri) {
-                Uri.TryCreate($"{baseUri.Scheme}://{baseUri.Host}", UriKind.RelativeOrAbsolute, out uri);
+                Uri.TryCreate($"{baseUri.Scheme}://{baseUri.Authority}", UriKind.RelativeOrAbsolute, out uri);
             }
 
             return uri;
@@ -312,14 +312,14 @@ namespace GARTEDOR.Mobile.Services
                 .RetryAsync(0);
 
             // Retry Policies
-            singleRetryAuthorisationEnsuringPolicy = Policy.Handle<ApiException>(ex => IsUnauthorized(ex)).RetryAsync(1, onRetry: async (exception, retryCount) =>
+            singleRetryAuthorisationEnsuringPolicy = Policy.Handle<ApiException>(ex => IsUnauthorized(ex)).RetryAsync(1, onRetryAsync: async (exception, retryCount) =>
             {
                 ConsoleDebug(exception, retryCount);
                 _ = await this.Authenticate();
             });
 
             // 2 retries means up to 3 attempts, each retry preceded by a full Authenticate.
-            multipleRetryAuthorisationEnsuringPolicy = Policy.Handle<ApiException>(ex => IsUnauthorized(ex)).RetryAsync(2, onRetry: async (exception, retryCount) =>
+            multipleRetryAuthorisationEnsuringPolicy = Policy.Handle<ApiException>(ex => IsUnauthorized(ex)).RetryAsync(2, onRetryAsync: async (exception, retryCount) =>
             {
                 ConsoleDebug(exception, retryCount);
                 _ = await this.Authenticate();

@@ -265,10 +265,14 @@ namespace GARTEDOR.Mobile.ViewModels
 			OnboardingVM.CloseOnboardingCommand = new Command( async () =>
 			{
 				OnboardingVM.ShowOnboarding = false;
-				// Reuses the last value of canNavigate. Closing the tour navigates only if a sync
-				// already succeeded and called HandleNavigation with its default of true.
+				// Reuses the last value of canNavigate. Closing the tour navigates, and runs the
+				// maintenance check it held back, only if a sync already succeeded and called
+				// HandleNavigation with its default of true; a sync still running checks itself.
 				await HandleNavigation( canNavigate );
-				await client.CheckPlannedMaintenanceAsync();
+				if (canNavigate)
+				{
+					await client.CheckPlannedMaintenanceAsync();
+				}
 			} );
 
 			tripSyncItem = new SyncItem();

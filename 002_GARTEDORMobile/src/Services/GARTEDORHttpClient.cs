@@ -25,7 +25,7 @@ namespace GARTEDOR.Mobile.Services
 
         HttpClient IKDSHttpClient.ConfiguredNativeClient(Func<Task<string>> tokenRetriever, ICookieStorageService cookieService, Uri baseAddress, bool useCookie)
         {
-            var handler = new GARTEDORHttpClientHandler(tokenRetriever) { Container = cookieService.GenerateCookieContainer(baseAddress) };
+            var handler = new GARTEDORHttpClientHandler(tokenRetriever) { Container = cookieService.GenerateCookieContainer(baseAddress), CookieService = cookieService };
             var httpClient = new HttpClient(OptimisedHandler(handler, baseAddress, useCookie)) { BaseAddress = baseAddress };
             httpClient.DefaultRequestHeaders.Add("User-Agent", $"Refit {Device.Idiom}/{RefitVersion}");
             // The static NativeClient is overwritten on each call, so it holds the most recently

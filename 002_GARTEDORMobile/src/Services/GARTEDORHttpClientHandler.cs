@@ -8,7 +8,8 @@ namespace GARTEDOR.Mobile.Services
 {
     /// <summary>
     /// Fills the CSRF header of the requests that carry it (the Refit interfaces declare it
-    /// empty) with the token the retriever gives when the request is sent.
+    /// empty) with the token the retriever gives when the request is sent, and shares the
+    /// session's cookies with the other clients through the cookie service.
     /// </summary>
     public class GARTEDORHttpClientHandler : HttpClientHandler
     {
@@ -25,6 +26,8 @@ namespace GARTEDOR.Mobile.Services
         /// </summary>
         public CookieContainer Container { get; set; }
 
+        public ICookieStorageService CookieService { get; set; }
+
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             if (request.Headers.Contains(TokenHeader))
@@ -33,7 +36,16 @@ namespace GARTEDOR.Mobile.Services
                 request.Headers.Remove(TokenHeader);
                 request.Headers.TryAddWithoutValidation(TokenHeader, token);
             }
-            return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+            if (UseCookies)
+            {
+                CookieService.ApplyRecentCookies(Container, request);
+            }
+            var response = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+            if (UseCookies)
+            {
+                CookieService.UpdateCookies(Container, request.RequestUri);
+            }
+            return response;
         }
     }
 }

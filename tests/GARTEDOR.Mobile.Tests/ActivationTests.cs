@@ -1,0 +1,24 @@
+using GARTEDOR.Mobile.ViewModels;
+using GARTEDOR.Mobile.Views;
+using Xunit;
+
+namespace GARTEDOR.Mobile.Tests
+{
+    public class ActivationTests
+    {
+        [Fact]
+        public void ManualDemoActivationSetsPinAndSyncsToMainTabs()
+        {
+            AppHost.Start();
+            AppHost.ViewModelOf<AppStarterView, AppStarterViewModel>().StartCommand.Execute(null);
+            AppHost.ViewModelOf<QrActivationView, QrActivationViewModel>().NoQRCommand.Execute(null);
+            var manual = AppHost.ViewModelOf<AlternateActivationView, AlternateActivationViewModel>();
+            manual.ActivationCode = manual.ClientID = "demo";
+            manual.NextCommand.Execute(null);
+            var pinSetup = AppHost.ViewModelOf<PinSetupView, PinSetupViewModel>();
+            pinSetup.Pin1 = "121212";
+            AppHost.ViewModelOf<InvalidPinPopup, InvalidPinPopupViewModel>().TryAgainCommand.Execute(null);
+            AppHost.SetPinAndSync("135790");
+        }
+    }
+}
