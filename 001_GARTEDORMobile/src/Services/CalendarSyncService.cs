@@ -674,7 +674,7 @@ namespace GARTEDOR.Mobile.Services
                 .ToList();
 
             // Save the changed dictionary
-            var calendarSlices = this.settings.InternalCalendarSlices;
+            var calendarSlices = new Dictionary<string, string>(this.settings.InternalCalendarSlices);
             this.settings.InternalCalendarSlices = calendarSlices;
 
             // Slices that were sent keep their stored checksum even when others failed, so only
