@@ -103,13 +103,19 @@ namespace Xamarin.Forms.Platform.Android
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
+            // Like a handler on the main looper: the next tick is posted only once this one has run.
             timer = new Timer(_ =>
             {
-                if (!callback())
+                if (callback())
+                {
+                    timer.Change(interval, Timeout.InfiniteTimeSpan);
+                }
+                else
                 {
                     timer.Dispose();
                 }
-            }, null, interval, interval);
+            });
+            timer.Change(interval, Timeout.InfiniteTimeSpan);
         }
 
         public void QuitApplication() => DeviceScreen.Activity?.Finish();

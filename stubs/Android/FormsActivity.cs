@@ -30,14 +30,18 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // The page shown gets its renderer, as does the page a container (navigation or tabbed page) shows, and appears.
+        // One page change at a time, as on the device's UI thread.
         void Show(Page page)
         {
-            for (var shown = page; shown != null; shown = (shown as IPageContainer<Page>)?.CurrentPage)
+            lock (watched)
             {
-                Platform.CreateRendererWithContext(shown, this);
-                Watch(shown);
+                for (var shown = page; shown != null; shown = (shown as IPageContainer<Page>)?.CurrentPage)
+                {
+                    Platform.CreateRendererWithContext(shown, this);
+                    Watch(shown);
+                }
+                page?.SendAppearing();
             }
-            page?.SendAppearing();
         }
 
         // Pages pushed on a navigation page, or a tab chosen, take the place of the page shown before.
