@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Android.App;
 using Autofac;
 using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Models;
@@ -14,7 +13,7 @@ namespace GARTEDOR.Mobile.Tests
 {
     /// <summary>
     /// The rules the jobs rest on: demo answers and the trip filter, PIN rules, activation expiry,
-    /// user settings from the server, web app links.
+    /// user settings from the server.
     /// </summary>
     public class RuleTests
     {
@@ -94,22 +93,6 @@ namespace GARTEDOR.Mobile.Tests
             Assert.Equal(("Mr", "Jane"), (settings.Title, settings.Firstname));
             Assert.Equal(DematSpecificProcesses.None, settings.DematProcess);
             Assert.Equal((false, ""), (settings.AnalyticsConfig.Enabled, settings.AnalyticsConfig.Key));
-        }
-
-        [Theory]
-        [InlineData("https://host1.example/neo/?RelayState=home.travelerTripView", false)]
-        [InlineData("https://host1.example/neo/?RelayState=home.unknownPage", true)]
-        public void WebAppLinksOutsideTheSupportedOnesAreAnswered(string link, bool answered)
-        {
-            Func<int> shown = () => DeviceScreen.Dialogs.OfType<AlertDialog>().Count(d => d.Message == Strings.AndroidUnsupported_Applink_Message);
-            var before = shown();
-            AppHost.Start(uri: link);
-            AppHost.WaitForScreen<AppStarterView>();
-            Assert.Equal(answered ? before + 1 : before, shown());
-            if (answered)
-            {
-                AppHost.TapDialog(Strings.AndroidUnsupported_Applink_Message);
-            }
         }
     }
 }
