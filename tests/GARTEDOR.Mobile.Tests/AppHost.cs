@@ -103,7 +103,7 @@ namespace GARTEDOR.Mobile.Tests
 
         /// <summary>
         /// Types a good PIN twice on PinSetupView, closes the onboarding of the first sync at once, then the maintenance notice
-        /// of the back-office server (the demo back end has none) with "do not remind", and waits for the main tabs (Home).
+        /// of the back-office server (the demo back end has none) with "do not remind", and waits for the main tabs (Home) with all their tabs built.
         /// </summary>
         public static void SetPinAndSync(string pin)
         {
@@ -120,6 +120,8 @@ namespace GARTEDOR.Mobile.Tests
                 notice.CloseScheduledMaintenancePopupCommand.Execute(null);
             }
             WaitForScreen<HomeView>();
+            // The other tabs are built off the test's thread once Home shows.
+            WaitUntil(() => XApplication.Current.MainPage is TabbedPage tabs && tabs.BindingContext is MainNavigationViewModel main && tabs.Children.Count == main.Tabs.Count);
         }
 
         /// <summary>The back-office server on a free port; TenantUrl is the client id that reaches its tenant acme.</summary>

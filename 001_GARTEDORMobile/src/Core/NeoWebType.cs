@@ -2,8 +2,9 @@ namespace GARTEDOR.Mobile.Core
 {
     public enum NeoWebType
     {
-        Booking,
+        // First, so a web view model never given a type (OpenUrlWebViewModel) loads the TargetUri its caller set.
         Supervisor,
+        Booking,
         MyTrips,
         AutoExpense,
         Expense
