@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -88,6 +89,10 @@ namespace GARTEDOR.Mobile.Tests
             }
             throw new TimeoutException("Waited in vain; the screen shows " + Screen?.GetType().Name);
         }
+
+        /// <summary>The element and all it holds, as the screen shows them.</summary>
+        public static IEnumerable<Element> Elements(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Elements));
 
         public static TPage WaitForScreen<TPage>() where TPage : Page => WaitFor(() => Screen as TPage);
 

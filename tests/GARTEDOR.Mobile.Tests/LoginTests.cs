@@ -1,7 +1,11 @@
 using System.IO;
+using System.Linq;
 using Android.App;
 using GARTEDOR.Mobile.ViewModels;
 using GARTEDOR.Mobile.Views;
+using GARTEDOR.Mobile.Views.Controls;
+using GARTEDOR.Mobile.Views.Controls.ContentViews;
+using Xamarin.Forms;
 using Xunit;
 using ZXing;
 using Strings = GARTEDOR.Mobile.Resources.Resource;
@@ -20,13 +24,27 @@ namespace GARTEDOR.Mobile.Tests
             var qr = AppHost.ViewModelOf<QrActivationView, QrActivationViewModel>();
             qr.ScanCommand.Execute(new Result("ACME-1001-A " + AppHost.TenantUrl(server), null, null, BarcodeFormat.QR_CODE));
             AppHost.SetPinAndSync("135790");
+            var trips = AppHost.Elements(AppHost.Screen).OfType<UpComingTrips>().Single();
+            AppHost.WaitUntil(() => trips.IsVisible && AppHost.Elements(trips).OfType<Label>().Any(l => l.Text == "Customer meeting Paris"));
+            Assert.EndsWith("/home/images/cities/paris.webp", ((UriImageSource)AppHost.Elements(trips).OfType<Image>().First().Source).Uri.AbsolutePath);
 
             AppHost.Start(home);
             var login = AppHost.ViewModelOf<LoginView, LoginViewModel>();
+            // The fingerprint button shows; its offer, once taken, turns biometrics on at the PIN login.
+            var biometric = AppHost.WaitFor(() => AppHost.Elements(AppHost.Screen).OfType<ContentButton>().SingleOrDefault(b => b.AutomationId == "BiometricLoginButton" && b.IsVisible));
+            Assert.Contains(AppHost.Elements(biometric).OfType<Label>(), l => l.Text == Strings.Biometric_TouchID_Label);
+            biometric.Command.Execute(null);
+            AppHost.TapDialog(string.Format(Strings.LoginView_BiometricSuggestion_Message, Strings.Biometric_TouchID_Label));
+            AppHost.TapDialog(Strings.LoginView_BiometricSuggestion_Confirmation_Message);
             login.Pin = "999999";
             AppHost.TapDialog(Strings.Message_PinIncorrect);
             Assert.Equal("3 " + Strings.LoginView_RemainingAttempts, login.RemainingAttemptMessage);
             login.Pin = "135790";
+            AppHost.TapDialog(Strings.Activation_Expiration_Title, DialogButtonType.Negative);
+            AppHost.WaitForScreen<HomeView>();
+
+            // The next start signs in with the fingerprint.
+            AppHost.Start(home);
             AppHost.TapDialog(Strings.Activation_Expiration_Title, DialogButtonType.Negative);
             AppHost.WaitForScreen<HomeView>();
         }
