@@ -70,7 +70,7 @@ namespace GARTEDOR.Mobile.Tests
         public void RecordedExceptionIsKeptAndSentWhenTheAppSignsInAgain()
         {
             using var server = AppHost.StartBackOffice();
-            SignIn(server);
+            var home = SignIn(server);
             var settings = Resolve<ISettingsService>();
             Resolve<IStatisticsService>().RecordException("SyncTests", new InvalidOperationException("lost connection"));
             Assert.Contains(settings.DataRepo.ErrorMetricData, e => e.ErrMsg == "lost connection");
@@ -83,6 +83,14 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.ViewModelOf<HomeView, HomeViewModel>().RefreshHomeCommand.Execute(null);
             AppHost.WaitUntil(() => { lock (state) return state.ErrorLogs.Any(l => l.ToJsonString().Contains("lost connection")); });
             AppHost.WaitUntil(() => !settings.DataRepo.ErrorMetricData.Any(e => e.ErrMsg == "lost connection"));
+
+            // What a short session records is sent right after the next start's sign-in, once the delay has passed.
+            Resolve<IStatisticsService>().RecordException("SyncTests", new InvalidOperationException("short session"));
+            settings.LastStatsSentDate = DateTime.Now.AddMilliseconds(-Constants.SEND_ERROR_METRICS_DELAY);
+            AppHost.Start(home);
+            AppHost.ViewModelOf<LoginView, LoginViewModel>().Pin = Pin;
+            AppHost.TapDialog(Strings.Activation_Expiration_Title, Android.App.DialogButtonType.Negative);
+            AppHost.WaitUntil(() => { lock (state) return state.ErrorLogs.Any(l => l.ToJsonString().Contains("short session")); });
         }
 
         [Fact]

@@ -83,6 +83,26 @@ namespace GARTEDOR.Mobile.Tests
         }
 
         [Fact]
+        public void FirstSyncRetryThatFailsAgainShowsRetryAgain()
+        {
+            using var server = AppHost.StartBackOffice();
+            AppHost.Start();
+            SyncTests.Activate(AppHost.TenantUrl(server), "ACME-1001-A");
+            var pinSetup = AppHost.ViewModelOf<PinSetupView, PinSetupViewModel>();
+            // The server fails every trip request.
+            var state = server.Services.GetRequiredService<BackOfficeState>();
+            lock (state)
+                state.Tenant("acme").Remove("trips");
+            pinSetup.Pin1 = SyncTests.Pin;
+            pinSetup.Pin2 = SyncTests.Pin;
+            var sync = AppHost.ViewModelOf<AccountSyncView, AccountSyncViewModel>();
+            AppHost.WaitUntil(() => sync.SyncState == AccountSyncState.ConfigLoadingFailed);
+            sync.RetryCommand.Execute(null);
+            AppHost.WaitUntil(() => !sync.IsRetrying);
+            Assert.Equal(AccountSyncState.ConfigLoadingFailed, sync.SyncState);
+        }
+
+        [Fact]
         public void FirstSyncWithoutNetworkShowsNoConnectionUntilRetriedOnline()
         {
             using var server = AppHost.StartBackOffice();

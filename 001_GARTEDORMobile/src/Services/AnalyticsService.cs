@@ -19,18 +19,19 @@ namespace GARTEDOR.Mobile.Services {
                 this.optOut = true;
             } else {
                 this.analyticsInstance.Initialize(config.Key, null);
-                // When Enabled is false the SDK is still initialised, but events are sent with
-                // opt-out set.
+                // When Enabled is false the SDK is still initialised, but opted out, so it logs no
+                // event.
                 this.optOut = !config.Enabled;
             }
+            this.analyticsInstance.OptOut = this.optOut;
         }
 
         public void LogEvent(string eventType, object properties = null)
-            => this.analyticsInstance?.LogEvent(eventType, properties, this.optOut);
+            => this.analyticsInstance?.LogEvent(eventType, properties);
 
         /// <summary>
         /// Opt-out lasts until ConfigureAnalytics is called again with an enabled config.
         /// </summary>
-        public void EndService() => this.optOut = true;
+        public void EndService() => this.analyticsInstance.OptOut = this.optOut = true;
     }
 }

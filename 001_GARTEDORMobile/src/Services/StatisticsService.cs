@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using GARTEDOR.Mobile.Core;
@@ -26,6 +27,7 @@ namespace GARTEDOR.Mobile.Services
 
         private readonly Dictionary<string, DateTime> appearances = new Dictionary<string, DateTime>();
         private readonly Timer sendTimer;
+        private int sending;
 
         public StatisticsService()
         {
@@ -99,28 +101,42 @@ namespace GARTEDOR.Mobile.Services
         }
 
         /// <summary>
-        /// The date is moved first, so an overlapping call sends nothing; what the server does not
-        /// take stays stored for the next time.
+        /// The date moves only once the server has taken what was sent, so an attempt that sends
+        /// nothing or fails (before the sign-in) leaves the next one due; an overlapping call
+        /// sends nothing. What the server does not take stays stored for the next time.
         /// </summary>
         private async Task SendIfDue()
         {
-            if (DateTime.Now - Settings.LastStatsSentDate < SendDelay)
+            if (DateTime.Now - Settings.LastStatsSentDate < SendDelay || Interlocked.Exchange(ref sending, 1) == 1)
             {
                 return;
             }
-            Settings.LastStatsSentDate = DateTime.Now;
-
-            var repository = Settings.DataRepo;
-            await Send(repository.ErrorMetricData, errors => Client.SendErrorMetric(Stamp(new ErrorMetricModel { Errors = errors })), repository.DeleteErrors);
-            await Send(repository.StatisticMetricData, metrics => Client.SendStatisticMetric(Stamp(new StatisticMetricModel { Metrics = metrics })), repository.DeleteStatisticMetrics);
+            try
+            {
+                var repository = Settings.DataRepo;
+                var errorData = repository.ErrorMetricData;
+                var metricData = repository.StatisticMetricData;
+                var errorsTaken = await Send(errorData, errors => Client.SendErrorMetric(Stamp(new ErrorMetricModel { Errors = errors })), repository.DeleteErrors);
+                var metricsTaken = await Send(metricData, metrics => Client.SendStatisticMetric(Stamp(new StatisticMetricModel { Metrics = metrics })), repository.DeleteStatisticMetrics);
+                if (errorData.Count + metricData.Count > 0 && errorsTaken && metricsTaken)
+                {
+                    Settings.LastStatsSentDate = DateTime.Now;
+                }
+            }
+            finally
+            {
+                sending = 0;
+            }
         }
 
-        private static async Task Send<T>(List<T> items, Func<List<T>, Task<RestResponseModel<bool>>> send, Action<IList<T>> delete)
+        private static async Task<bool> Send<T>(List<T> items, Func<List<T>, Task<RestResponseModel<bool>>> send, Action<IList<T>> delete)
         {
-            if (items.Count > 0 && (await send(items)).Status == GARTEDORRestStatus.Ok)
+            var taken = items.Count == 0 || (await send(items)).Status == GARTEDORRestStatus.Ok;
+            if (items.Count > 0 && taken)
             {
                 delete(items);
             }
+            return taken;
         }
 
         private T Stamp<T>(T metric) where T : BaseMetricModel

@@ -408,6 +408,10 @@ namespace GARTEDOR.Mobile.ViewModels
 						{
 							await HandleNavigation();
 						}
+						else
+						{
+							Device.BeginInvokeOnMainThread( () => { SyncState = AccountSyncState.ConfigLoadingFailed; } );
+						}
 
 						break;
 				}
