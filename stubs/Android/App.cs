@@ -1,6 +1,7 @@
 // Stands in for Android.App of Mono.Android: the app's process and activities as the OS runs them (driven through Instrumentation), its services, notifications and dialogs.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Android.Content;
 using Android.Content.PM;
@@ -46,10 +47,14 @@ namespace Android.App
 
         public static AppPackage Package { get; private set; }
 
-        // The OS starts the process the first time one of the app's components runs; the app's data folder (Personal) is there from its install.
+        // The OS starts the process the first time one of the app's components runs; the app's data folder (Personal) is there from its install,
+        // and the runtime takes the app's culture from the device's locale.
         internal static void Start(System.Reflection.Assembly app)
         {
             Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
+            var culture = new CultureInfo(Java.Util.Locale.Default.ToLanguageTag());
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture;
             if (Context == null)
             {
                 Package = new AppPackage(app);
@@ -81,6 +86,9 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
 
         public void Finish() => IsFinishing = true;
+
+        // The device's back button; by default the activity finishes.
+        public virtual void OnBackPressed() => Finish();
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) => DeviceScreen.Activity = this;
 

@@ -1,6 +1,7 @@
 // Stands in for Xamarin.Forms.Platform.Android.FormsAppCompatActivity: the activity that hosts a Forms app. It makes the app current and
 // starts it, shows its main page and the modal pages pushed over it (each page shown gets its renderer and Appearing, each page hidden
-// Disappearing), and tells the app when it goes to sleep (pause) and comes back (resume).
+// Disappearing; each view of a page shown that has a renderer registered gets it, also when added later), hands the back button to the
+// page on screen, and tells the app when it goes to sleep (pause) and comes back (resume).
 using System.ComponentModel;
 using System.Linq;
 using Android.OS;
@@ -10,6 +11,7 @@ namespace Xamarin.Forms.Platform.Android
     public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
     {
         readonly System.Collections.Generic.HashSet<Page> watched = new System.Collections.Generic.HashSet<Page>();
+        readonly System.Runtime.CompilerServices.ConditionalWeakTable<View, object> rendered = new System.Runtime.CompilerServices.ConditionalWeakTable<View, object>();
         Xamarin.Forms.Application application;
         bool paused;
 
@@ -37,10 +39,49 @@ namespace Xamarin.Forms.Platform.Android
             {
                 for (var shown = page; shown != null; shown = (shown as IPageContainer<Page>)?.CurrentPage)
                 {
-                    Platform.CreateRendererWithContext(shown, this);
+                    if (Platform.GetRenderer(shown) == null)
+                    {
+                        var first = shown;
+                        first.DescendantAdded += (s, e) => Render(first, e.Element);
+                        foreach (var view in Views(first))
+                        {
+                            Render(first, view);
+                        }
+                    }
+                    Platform.SetRenderer(shown, Platform.CreateRendererWithContext(shown, this));
                     Watch(shown);
                 }
                 page?.SendAppearing();
+            }
+        }
+
+        // The views an element holds, not those of a page inside it.
+        static System.Collections.Generic.IEnumerable<Element> Views(Element element) =>
+            ((IElementController)element).LogicalChildren.ToList().OfType<View>().SelectMany(view => new Element[] { view }.Concat(Views(view)));
+
+        // Each view that the page holds (not one of a page inside it) and that has a renderer registered gets it once, laid out over the
+        // screen: nothing draws here. Views are added on any thread (the page hears of each view added, with all it holds), so only taking
+        // the view is locked, not the app's code.
+        void Render(Page page, Element element)
+        {
+            var owner = element.Parent;
+            while (owner != null && !(owner is Page))
+            {
+                owner = owner.Parent;
+            }
+            IVisualElementRenderer renderer = null;
+            lock (rendered)
+            {
+                if (element is View view && owner == page && rendered.TryAdd(view, null))
+                {
+                    renderer = Xamarin.Forms.Internals.Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(view, this);
+                }
+            }
+            if (renderer != null)
+            {
+                Platform.SetRenderer((View)element, renderer);
+                renderer.SetElement((View)element);
+                renderer.View.Layout(0, 0, Resources.DisplayMetrics.WidthPixels, Resources.DisplayMetrics.HeightPixels);
             }
         }
 
@@ -103,6 +144,25 @@ namespace Xamarin.Forms.Platform.Android
         {
             e.Modal.SendDisappearing();
             Show(Shown);
+        }
+
+        // The back button goes to the page on screen (a modal page closes by default); a press no page takes finishes the activity. It runs
+        // with a synchronization context, as on Android's main thread.
+        public override void OnBackPressed()
+        {
+            var context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(context ?? new System.Threading.SynchronizationContext());
+            try
+            {
+                if (!(Shown?.SendBackButtonPressed() ?? false))
+                {
+                    base.OnBackPressed();
+                }
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         protected internal override void OnPause()

@@ -1,4 +1,5 @@
-// Stands in for Java.Lang of Mono.Android: Java objects and exceptions as the device's runtime holds them, and its system properties.
+// Stands in for Java.Lang of Mono.Android: Java objects and exceptions as the device's runtime holds them, and its system properties; and the
+// device's locale (Java.Util).
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -73,5 +74,25 @@ namespace Java.Lang
         public static IDictionary<string, string> Properties { get; } = new Dictionary<string, string>();
 
         public static string GetProperty(string key) => Properties.TryGetValue(key, out var value) ? value : null;
+    }
+}
+
+namespace Java.Util
+{
+    // A language and region; the default is the device's, as set in its system settings: English (United States) unless the host sets another.
+    public sealed class Locale : Java.Lang.Object
+    {
+        public Locale(string language, string country)
+        {
+            Language = language;
+            Country = country;
+        }
+
+        public static Locale Default { get; set; } = new Locale("en", "US");
+
+        public string Language { get; }
+        public string Country { get; }
+
+        public string ToLanguageTag() => Language + "-" + Country;
     }
 }

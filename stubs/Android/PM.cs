@@ -68,6 +68,7 @@ namespace Android.Content.PM
                 ?? throw new FileNotFoundException("AndroidManifest.xml is not embedded in " + assembly.GetName().Name);
             var manifest = XDocument.Load(stream).Root;
             Name = (string)manifest.Attribute("package");
+            VersionName = (string)manifest.Attribute(android + "versionName");
             Resources = assembly.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             LauncherActivity = manifest.Descendants("activity")
                 .FirstOrDefault(a => a.Descendants("category").Any(c => (string)c.Attribute(android + "name") == Intent.CategoryLauncher))
@@ -75,6 +76,7 @@ namespace Android.Content.PM
         }
 
         public string Name { get; }
+        public string VersionName { get; }
         public string LauncherActivity { get; }
         // The app's resource ids (Resource.designer.cs): Layout, Id, Drawable.
         public Type Resources { get; }

@@ -98,6 +98,7 @@ namespace Xamarin.Essentials
         {
             CurrentActivity = activity;
             AppInfo.PackageName = activity.PackageName;
+            AppInfo.VersionString = global::Android.App.Application.Package.VersionName;
             DeviceInfo.Platform = DevicePlatform.Android;
             DeviceInfo.Version = new System.Version(Build.VERSION.Release + ".0");
         }

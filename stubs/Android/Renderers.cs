@@ -37,6 +37,13 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class Platform
     {
+        static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+        // The renderer the element has while it is on screen, or null.
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+
+        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
+
         // The renderer registered for the element's type (or its nearest base type), bound to the element.
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {

@@ -105,7 +105,7 @@ namespace BackOffice
                     state.Sessions[sessionId] = new Session { Tenant = tenant, UserId = token.UserId };
                     http.Response.Cookies.Append(SessionCookie, sessionId, new CookieOptions { Path = "/" + tenant, HttpOnly = true });
                     var expand = http.Request.Query["$expand"].ToString().Split(',').Contains("User");
-                    return Json(UserSettings(http, state, tenant, user, token, expand));
+                    return Json(UserSettings(http, state, tenant, user, expand));
                 }
             });
 
@@ -264,13 +264,17 @@ namespace BackOffice
             neo.MapGet("/expense", (string tenant, HttpContext http) => state.Tenant(tenant) is null ? Results.NotFound()
                 : Results.Content($"<!DOCTYPE html><html><head><script type=\"text/javascript\" src=\"{UIHome(http, state, tenant)}/expense/scripts/app.js\"></script></head><body></body></html>", "text/html"));
 
+            // The travel portal page (booking, a trip's details, approvals), for a signed-in session.
+            neo.MapGet("/", (string tenant, HttpContext http) => Call(state, http, tenant, null, false, (session, user) =>
+                Results.Content($"<!DOCTYPE html><html><head><script type=\"text/javascript\" src=\"{UIHome(http, state, tenant)}/scripts/app.js\"></script></head><body></body></html>", "text/html")));
+
             app.MapGet("/{tenant}/images/{file}", (string tenant, string file) => Image(state, tenant, file));
 
             app.MapGet("/{tenant}/ui_{version}/home/images/cities/{file}", (string tenant, string file) =>
                 file == "images.json" && state.Tenant(tenant) is JsonObject t ? Json(t["cityImages"]) : Image(state, tenant, file));
         }
 
-        static JsonObject UserSettings(HttpContext http, BackOfficeState state, string tenant, JsonObject user, Token token, bool expandUser)
+        static JsonObject UserSettings(HttpContext http, BackOfficeState state, string tenant, JsonObject user, bool expandUser)
         {
             var neo = TenantBase(http, tenant) + "/neo";
             var rights = user["rights"].AsArray().Select(r => (string)r).ToArray();
@@ -286,8 +290,8 @@ namespace BackOffice
                 ["dematProcess"] = user["dematerializationSpecificProcess"]?.DeepClone(),
                 ["webAppUrl"] = neo + "/",
                 ["neoUIHomeURL"] = UIHome(http, state, tenant),
-                // The activation lasts as long as asked, and no longer than the user's account.
-                ["authenticationFactorExpirationDate"] = new[] { token.Expires, BackOfficeState.Date(user["expiry"]) }.Min()
+                // The user's own expiry (none: far ahead); the activation token's end limits its sign-ins.
+                ["authenticationFactorExpirationDate"] = BackOfficeState.Date(user["expiry"])
             };
             if (expandUser)
             {

@@ -24,6 +24,9 @@ namespace Xamarin.Essentials
         /// <summary>The installed app's package name, set by the platform's Init.</summary>
         public static string PackageName { get; set; }
 
+        /// <summary>The installed app's version, set by the platform's Init.</summary>
+        public static string VersionString { get; set; }
+
         /// <summary>How many times the app's page in the system settings was opened.</summary>
         public static int SettingsUIShownCount { get; private set; }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.App;
 using Autofac;
 using BackOffice;
 using GARTEDOR.Mobile.Core;
@@ -102,7 +101,6 @@ namespace GARTEDOR.Mobile.Tests
             await using var maintenance = BackOfficeServer.Start(new[] { "--urls", url, "--maintenance", end.ToString("o") });
             AppHost.Start(home);
             AppHost.ViewModelOf<LoginView, LoginViewModel>().Pin = Pin;
-            AppHost.TapDialog(Resolve<ISettingsService>().UserSettings.ExpirationMessage, DialogButtonType.Negative);
             AppHost.TapDialog(string.Format(Strings.Maintenance_Alert_Body_Date, $"{end:f}"));
         }
     }

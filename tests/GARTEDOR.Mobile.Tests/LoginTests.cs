@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
-using Android.App;
+using Autofac;
+using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.ViewModels;
 using GARTEDOR.Mobile.Views;
 using GARTEDOR.Mobile.Views.Controls;
@@ -40,12 +41,12 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.TapDialog(Strings.Message_PinIncorrect);
             Assert.Equal("3 " + Strings.LoginView_RemainingAttempts, login.RemainingAttemptMessage);
             login.Pin = "135790";
-            AppHost.TapDialog(Strings.Activation_Expiration_Title, DialogButtonType.Negative);
             AppHost.WaitForScreen<HomeView>();
 
-            // The next start signs in with the fingerprint.
+            // At the next start, once biometrics are restored, a fingerprint signs in (the login page may have asked for it already).
             AppHost.Start(home);
-            AppHost.TapDialog(Strings.Activation_Expiration_Title, DialogButtonType.Negative);
+            AppHost.WaitUntil(() => App.Container.Resolve<ISettingsService>().IsBiometricsEnabled);
+            AppHost.Elements(AppHost.Screen).OfType<ContentButton>().SingleOrDefault(b => b.AutomationId == "BiometricLoginButton")?.Command.Execute(null);
             AppHost.WaitForScreen<HomeView>();
         }
     }

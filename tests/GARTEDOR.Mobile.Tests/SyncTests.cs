@@ -82,14 +82,14 @@ namespace GARTEDOR.Mobile.Tests
                 state.Sessions.Clear();
             AppHost.ViewModelOf<HomeView, HomeViewModel>().RefreshHomeCommand.Execute(null);
             AppHost.WaitUntil(() => { lock (state) return state.ErrorLogs.Any(l => l.ToJsonString().Contains("lost connection")); });
-            AppHost.WaitUntil(() => !settings.DataRepo.ErrorMetricData.Any(e => e.ErrMsg == "lost connection"));
+            // Taken: removed from the device, and the sending date moved.
+            AppHost.WaitUntil(() => !settings.DataRepo.ErrorMetricData.Any(e => e.ErrMsg == "lost connection") && DateTime.Now - settings.LastStatsSentDate < TimeSpan.FromMinutes(1));
 
             // What a short session records is sent right after the next start's sign-in, once the delay has passed.
             Resolve<IStatisticsService>().RecordException("SyncTests", new InvalidOperationException("short session"));
             settings.LastStatsSentDate = DateTime.Now.AddMilliseconds(-Constants.SEND_ERROR_METRICS_DELAY);
             AppHost.Start(home);
             AppHost.ViewModelOf<LoginView, LoginViewModel>().Pin = Pin;
-            AppHost.TapDialog(Strings.Activation_Expiration_Title, Android.App.DialogButtonType.Negative);
             AppHost.WaitUntil(() => { lock (state) return state.ErrorLogs.Any(l => l.ToJsonString().Contains("short session")); });
         }
 

@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Autofac;
 using BackOffice;
 using GARTEDOR.Mobile.Core;
+using GARTEDOR.Mobile.Renderers;
 using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.ViewModels;
 using GARTEDOR.Mobile.Views;
@@ -48,6 +49,10 @@ namespace GARTEDOR.Mobile.Tests
             var first = AppHost.WaitFor(() => Session(webview));
             Assert.StartsWith(server.Urls.First() + "/acme/neo/?isRunningFromMobileApplication=true", webview.Source.AbsoluteUri);
             Assert.True(IsLive(server, first));
+            // The page loads in the web view of its renderer, and the spinner stops.
+            var native = ((AndroidWebViewRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(webview)).Control;
+            AppHost.WaitUntil(() => native.FinishedUrl == webview.Source.AbsoluteUri && !((NeoWebViewModel)webview.BindingContext).IsBusy);
+            Assert.Null(native.Error);
 
             var client = App.Container.Resolve<IRestClientService>();
             AppHost.WaitUntil(() => client.IsTokenInvalid, 30);

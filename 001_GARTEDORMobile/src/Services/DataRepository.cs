@@ -72,7 +72,10 @@ namespace GARTEDOR.Mobile.Services
 
         public void InsertOrUpdateMyTrips(List<TripModel> items)
         {
-            DB.RunInTransaction(() => items.ForEach(trip => DB.InsertOrReplace(new MyTrip { Id = trip.Id, Json = JsonConvert.SerializeObject(trip, StoredMembersOnly) })));
+            using (DB.Lock())
+            {
+                DB.RunInTransaction(() => items.ForEach(trip => DB.InsertOrReplace(new MyTrip { Id = trip.Id, Json = JsonConvert.SerializeObject(trip, StoredMembersOnly) })));
+            }
         }
 
         public void DeleteMyTrips() => DB.DeleteAll<MyTrip>();
@@ -97,13 +100,22 @@ namespace GARTEDOR.Mobile.Services
         /// </summary>
         public void UpgradeTo2012() => Reset();
 
-        private void DeleteAll<T>(IEnumerable<T> items) => DB.RunInTransaction(() =>
+        /// <summary>
+        /// The connection is shared by the app's threads: one transaction at a time.
+        /// </summary>
+        private void DeleteAll<T>(IEnumerable<T> items)
         {
-            foreach (var item in items)
+            using (DB.Lock())
             {
-                DB.Delete(item);
+                DB.RunInTransaction(() =>
+                {
+                    foreach (var item in items)
+                    {
+                        DB.Delete(item);
+                    }
+                });
             }
-        });
+        }
 
         /// <summary>
         /// Row of a stored trip. A trip is kept as its JSON, since its price and services are

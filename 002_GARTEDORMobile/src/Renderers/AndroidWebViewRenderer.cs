@@ -66,7 +66,8 @@ namespace GARTEDOR.Mobile.Renderers
 
         void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(AndroidWebView.Source))
+            // Renewed cookies reload the page in the renewed session.
+            if (e.PropertyName == nameof(AndroidWebView.Source) || e.PropertyName == nameof(AndroidWebView.CookieContainer))
             {
                 Load(Element.Source);
             }
@@ -84,11 +85,12 @@ namespace GARTEDOR.Mobile.Renderers
 
         /// <summary>
         /// The element's cookies for the page go to the web view's cookie store first, so the page
-        /// opens in the app's session.
+        /// opens in the app's session. The view models set the address, then its cookies: a page
+        /// loads once the element has cookies.
         /// </summary>
         void Load(Uri uri)
         {
-            if (uri == null || Element.SendNavigating(uri))
+            if (uri == null || Element.CookieContainer == null || Element.SendNavigating(uri))
             {
                 return;
             }
