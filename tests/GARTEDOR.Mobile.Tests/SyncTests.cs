@@ -31,7 +31,7 @@ namespace GARTEDOR.Mobile.Tests
 
         static T Resolve<T>() => App.Container.Resolve<T>();
 
-        static BackOfficeState State(WebApplication server) => server.Services.GetRequiredService<BackOfficeState>();
+        public static BackOfficeState State(WebApplication server) => server.Services.GetRequiredService<BackOfficeState>();
 
         /// <summary>Manual activation, as the welcome page's "no QR code" form sends it.</summary>
         public static void Activate(string clientId, string code)

@@ -95,7 +95,7 @@ namespace GARTEDOR.Mobile.Tests
             SyncTests.Activate(AppHost.TenantUrl(server), "ACME-1001-A");
             var pinSetup = AppHost.ViewModelOf<PinSetupView, PinSetupViewModel>();
             // The server fails every trip request.
-            var state = server.Services.GetRequiredService<BackOfficeState>();
+            var state = SyncTests.State(server);
             lock (state)
                 state.Tenant("acme").Remove("trips");
             pinSetup.Pin1 = SyncTests.Pin;
