@@ -42,10 +42,12 @@ namespace GARTEDOR.Mobile.Tests
             var home = Directory.CreateTempSubdirectory("gartedor").FullName;
             AppHost.Start(home);
             SyncTests.Activate(AppHost.TenantUrl(server), "ACME-1001-A");
-            // A legacy install: the activation kept under a password, no PIN.
+            // An install of a build older than 18.1: the password and the activation kept in plain preferences, no PIN.
             var token = AppHost.ViewModelOf<PinSetupView, PinSetupViewModel>().ActivationToken;
-            Settings.Password = "legacy-pass";
-            Settings.SetActivationToken(token);
+            var preferences = App.Container.Resolve<ISettings>();
+            preferences.Set("Password", "legacy-pass");
+            preferences.SetObject(nameof(Settings.ActivationToken), token);
+            preferences.Set("SettingsVersion", "18.0.0");
             Settings.ActivationState = ActivationState.Completed;
 
             AppHost.Start(home);
@@ -55,6 +57,11 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.TapDialog(Strings.Message_AccountLocked_Pending_PinUpgrade);
             AppHost.SetPinAndSync(SyncTests.Pin);
             Assert.True(Settings.UsesPinPassword);
+
+            // A build between 18.1 and 20.1.2 is upgraded once: its version is saved.
+            App.Container.Resolve<ISettings>().Set("SettingsVersion", "19.0.0");
+            AppHost.Start(home);
+            Assert.Equal(Settings.Version, App.Container.Resolve<ISettings>().Get("SettingsVersion"));
         }
 
         [Fact]

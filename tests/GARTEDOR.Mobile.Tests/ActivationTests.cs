@@ -1,5 +1,8 @@
+using Autofac;
+using GARTEDOR.Mobile.Services;
 using GARTEDOR.Mobile.ViewModels;
 using GARTEDOR.Mobile.Views;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace GARTEDOR.Mobile.Tests
@@ -19,6 +22,16 @@ namespace GARTEDOR.Mobile.Tests
             pinSetup.Pin1 = "121212";
             AppHost.ViewModelOf<InvalidPinPopup, InvalidPinPopupViewModel>().TryAgainCommand.Execute(null);
             AppHost.SetPinAndSync("135790");
+            // The demo back end in use reports the network it loses.
+            try
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.None);
+                Assert.False(App.Container.Resolve<IRestClientService>().IsConnected);
+            }
+            finally
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.Internet);
+            }
         }
     }
 }

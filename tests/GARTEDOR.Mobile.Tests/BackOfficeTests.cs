@@ -84,6 +84,8 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.TapDialog(Strings.Message_AccountDeactivate);
             AppHost.WaitForScreen<AppStarterView>();
             Assert.Null(settings.ClientID);
+            // No key is left to encrypt with until a new PIN is set.
+            Assert.Null(settings.GetPassInUse());
         }
 
         /// <summary>A sign-in answered 503 asks the server's root (its port kept) for the window and shows its end.</summary>

@@ -187,9 +187,9 @@ namespace GARTEDOR.Mobile.Services
                             var downloadContent = await client.DownloadFile(mobileHeaderUri);
                             if (downloadContent.Status == Core.GARTEDORRestStatus.Ok)
                             {
-                                // Both images are written under their URL file name, so a logo and
-                                // splash with the same name share one file.
-                                currentBranding.NavBarLogo = await fileSystem.WriteAllBytes(logoFileName, downloadContent.Data, false);
+                                // Both images are written under their URL file name, the logo's
+                                // prefixed, so a logo and splash with the same name keep apart.
+                                currentBranding.NavBarLogo = await fileSystem.WriteAllBytes("navbar_" + logoFileName, downloadContent.Data, false);
                                 currentBranding.NavBarLogoURL = mobileHeaderUri?.AbsoluteUri;
                             }
                         }

@@ -218,7 +218,7 @@ namespace GARTEDOR.Mobile.Services
     public async Task<bool> Ping(System.Threading.CancellationToken cancellationToken)
     {
 
-      return !cancellationToken.IsCancellationRequested || this.HasInternetConnection();
+      return !cancellationToken.IsCancellationRequested && this.HasInternetConnection();
     }
 
     public async Task<RestResponseModel<TokenModel>> TokenAccessActivation(ActivationModel activationModel)

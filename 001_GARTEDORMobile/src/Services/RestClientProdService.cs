@@ -128,9 +128,9 @@ namespace GARTEDOR.Mobile.Services
                 return;
             }
 
-            NeoUIUri = new Uri((settingsService.User.NeoExpenseUrl + $"#expenseboxes?culture={CultureInfo.CurrentCulture.TwoLetterISOLanguageName}&isRunningFromMobileApplication=true").GetUrlWithoutOldNavbar());
-
             try {
+
+                NeoUIUri = new Uri((settingsService.User.NeoExpenseUrl + $"#expenseboxes?culture={CultureInfo.CurrentCulture.TwoLetterISOLanguageName}&isRunningFromMobileApplication=true").GetUrlWithoutOldNavbar());
 
                 string val = null;
 
@@ -679,6 +679,10 @@ namespace GARTEDOR.Mobile.Services
                 statsService.RecordException("RestClientProdService.Authenticate", ex, true);
                 needsReAuth = true;
                 return new RestResponseModel<bool>(GARTEDORRestStatus.Error, ex.Message);
+            }
+            finally
+            {
+                this.IsAuthenticating = false;
             }
 
         }

@@ -36,6 +36,9 @@ namespace GARTEDOR.Mobile.Services {
 				RaisePropertyChanged(nameof(CurrentClientService));
 				RaisePropertyChanged(nameof(IsTokenInvalid));
 				RaisePropertyChanged(nameof(CurrentClientServiceType));
+				// The facade's state follows the back end now in use.
+				this.IsConnected = this.CurrentClientService.IsConnected;
+				this.IsAuthenticating = this.CurrentClientService.IsAuthenticating;
 			}
 		}
 
@@ -95,13 +98,14 @@ namespace GARTEDOR.Mobile.Services {
 		public RestClientService() {
 			this.restClientProdService = App.Container.Resolve<IRestClientProdService>();
 			this.restClientDemoService = App.Container.Resolve<IRestClientDemoService>();
-			// Set before subscribing, so the handler below attaches to the prod service.
 			this.CurrentClientServiceType = RestClientServiceTypes.Prod;
 
-			((INotifyPropertyChanged)this.CurrentClientService).PropertyChanged += (sender, e) => {
-				// Values are read from CurrentClientService when the event fires. The names must
-				// match the back end's property names exactly; any other property change is
-				// ignored.
+			PropertyChangedEventHandler relay = (sender, e) => {
+				// Only the back end in use is relayed. The names must match the back end's
+				// property names exactly; any other property change is ignored.
+				if(sender != this.CurrentClientService) {
+					return;
+				}
 				switch(e.PropertyName) {
 				case "IsConnected":
 					this.IsConnected = this.CurrentClientService.IsConnected;
@@ -111,6 +115,8 @@ namespace GARTEDOR.Mobile.Services {
 					break;
 				}
 			};
+			((INotifyPropertyChanged)this.restClientProdService).PropertyChanged += relay;
+			((INotifyPropertyChanged)this.restClientDemoService).PropertyChanged += relay;
 			// Copy the starting values, because the handler only reports later changes.
 			this.IsConnected = this.CurrentClientService.IsConnected;
 			this.IsAuthenticating = this.CurrentClientService.IsAuthenticating;

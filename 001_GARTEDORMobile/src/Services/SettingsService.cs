@@ -314,7 +314,7 @@ namespace GARTEDOR.Mobile.Services
 						// The stored string is parsed only while the cache is null. A value that
 						// fails to parse leaves the cache null, so it is parsed again on the next
 						// read.
-						Uri.TryCreate(preferences.Get(nameof(BaseURI), null), UriKind.RelativeOrAbsolute, out _baseUri);
+						Uri.TryCreate(preferences.Get(nameof(BaseURI), null), UriKind.Absolute, out _baseUri);
 					}
 
 					return _baseUri;
@@ -503,8 +503,7 @@ namespace GARTEDOR.Mobile.Services
 					var pinHash = PinHash;
 					// The stored PIN is the entered value wrapped between two fixed strings, and
 					// that wrapped form is what Pin returns and what keys are derived from. A null
-					// value still gives a non-null result, because concatenation treats null as
-					// empty.
+					// value clears it, so no key is derived until a PIN is set again.
 					var password = "gartedor" + value + "neo";
 					// The hash is written only while no PIN hash is stored yet, so later PIN
 					// changes update the in-memory value but keep the first hash.
@@ -515,7 +514,7 @@ namespace GARTEDOR.Mobile.Services
 						SyncSecureAccount();
 					}
 
-					_pin = password;
+					_pin = value != null ? password : null;
 					OnPropertyChanged(nameof(UserSettings));
 					OnPropertyChanged(nameof(User));
 					OnPropertyChanged(nameof(Pin));
@@ -1168,6 +1167,7 @@ namespace GARTEDOR.Mobile.Services
 						break;
 					case AppVersionInfos.Between18100And20120:
 						UpgradeTo2012();
+						SaveVersionInPreference();
 						break;
 					case AppVersionInfos.OlderThan18100:
 						UpgrateTo1813();
@@ -1247,12 +1247,14 @@ namespace GARTEDOR.Mobile.Services
 			else
 			{
 				// The Password setter below also sets PasswordHash, so this line and that setter
-				// must agree on the hash call.
-				PasswordHash = encryption.GetSHA256Hash(passwordBackup, true);
+				// must agree on the hash call. UseSecureAccountStore copies the hash into the
+				// keychain account that the setters write to.
+				preferences.Set(nameof(PasswordHash), encryption.GetSHA256Hash(passwordBackup, true));
+				SecureAccount = UseSecureAccountStore();
 				Password = passwordBackup;
 				// These are read as plain JSON objects, the format older builds stored them in.
 				var activationToken = preferences.GetObject<TokenModel>(nameof(ActivationToken));
-				ActivationToken = activationToken;
+				SetActivationToken(activationToken);
 				var user = preferences.GetObject<UserSettingsModel>(nameof(UserSettings));
 				if (user != null)
 				{

@@ -1,6 +1,7 @@
 namespace GARTEDOR.Mobile.ViewModels
 {
 	using System;
+	using System.ComponentModel;
 	using System.Dynamic;
 	using System.Reactive.Linq;
 	using System.Reactive.Threading.Tasks;
@@ -24,6 +25,7 @@ namespace GARTEDOR.Mobile.ViewModels
 		private bool canNavigate;
 		private TimeSpan refreshInterval = TimeSpan.FromMinutes(30);
 		public Timer generalSyncTimer;
+		private PropertyChangedEventHandler clientChanged;
 		private SyncItem tripSyncItem;
 		private SyncItem supervisionSyncItem;
 		private SyncItem expenseCounterSyncItem;
@@ -292,7 +294,7 @@ namespace GARTEDOR.Mobile.ViewModels
 
 			// Only a drop in connectivity changes the state. Regaining a connection leaves
 			// NoConnection in place until the user retries.
-			Client.PropertyChanged += (sender, e) =>
+			Client.PropertyChanged += clientChanged = (sender, e) =>
 			{
 				//monitor connectivity stream, in case of no connection, simply show no connection indicator page
 				if (e.PropertyName == "IsConnected" && !Client.IsConnected)
@@ -448,9 +450,9 @@ namespace GARTEDOR.Mobile.ViewModels
 			SyncOK = tripSyncItem.IsSyncOk && supervisionSyncItem.IsSyncOk && expenseCounterSyncItem.IsSyncOk;
 			if (SyncOK)
 			{
-				LastSyncDate = DateTime.Now;
+				Settings.LastAppSyncDate = DateTime.Now;
 
-				Settings.LastAppSyncDate = LastSyncDate;
+				LastSyncDate = Settings.LastAppSyncDate;
 
 				// While the tour is showing, the maintenance check is deferred to
 				// CloseOnboardingCommand so it does not interrupt onboarding.
@@ -511,6 +513,8 @@ namespace GARTEDOR.Mobile.ViewModels
 		{
 			// Set before unsubscribing so that a timer tick already queued also skips syncing.
 			canPerformSync = false;
+			generalSyncTimer?.Stop();
+			Client.PropertyChanged -= clientChanged;
 			UnsubscribeFromAppEvents();
 			base.Dispose();
 		}

@@ -413,7 +413,7 @@ namespace GARTEDOR.Mobile.ViewModels
                 // It may be usefull to only activate one
                 IsActivationRunning = true;
 
-                await Task.Factory.StartNew(async () =>
+                await Task.Run(async () =>
                 {
 
 
@@ -487,10 +487,12 @@ namespace GARTEDOR.Mobile.ViewModels
                             });
                         }
                     }
-                    catch
+                    catch (Exception e)
                     {
-                        // Any exception resets the state for a retry, but no message is shown.
-                        Device.BeginInvokeOnMainThread(() => { IsActivated = false; SetupScanner(); });
+                        // Any exception is logged, reported as a server error and resets the state
+                        // for a retry.
+                        App.LogNativeError(nameof(ActivationViewModel) + "." + nameof(Activate), e);
+                        Device.BeginInvokeOnMainThread(async () => { IsActivated = false; SetupScanner(); await Extensions.ShowBannerToast(Resource.Message_ServerError, default(TimeSpan), ToastTypes.Error); });
                     }
                     finally
                     {

@@ -71,10 +71,12 @@ namespace GARTEDOR.Mobile.ViewModels
 
         private async Task ShowResetDialog()
         {
-            // Once a reset has completed, further deactivation notices do nothing until
+            // Once a reset has started, further deactivation notices do nothing until
             // SetupMainNavigation clears the flag on reaching the main navigation page.
             if (isAppReset)
                 return;
+            // Set at once, so notices that arrive while the reset runs do not reset again.
+            isAppReset = true;
 
             // The wording depends on the single-sign-on setting, which is read before Reset clears
             // the settings.
@@ -83,8 +85,8 @@ namespace GARTEDOR.Mobile.ViewModels
                 : Resource.Message_AccountDeactivate;
 
             // Awaiting the Finally-built observable subscribes to it, so the reset runs first and
-            // the alert is shown after the sequence ends, even when it ends in an error. On
-            // Android the main page is resolved only after a 400 ms delay.
+            // the alert is shown after the sequence ends, even when it ends in an error, which is
+            // logged. On Android the main page is resolved only after a 400 ms delay.
             await Reset(false).ToObservable()
                 .Delay(TimeSpan.FromMilliseconds(Device.RuntimePlatform == Device.Android ? 400 : 0))
                 .Do(async result =>
@@ -98,6 +100,11 @@ namespace GARTEDOR.Mobile.ViewModels
                     if (Device.RuntimePlatform == Device.Android)
                         await Task.Delay(400);
                     await Dialogs.AlertAsync(errorMessage);
+                })
+                .Catch((Exception e) =>
+                {
+                    App.LogNativeError(nameof(AppLogicViewModel) + "." + nameof(ShowResetDialog), e);
+                    return Observable.Return(Unit.Default);
                 });
         }
 

@@ -252,6 +252,7 @@ namespace GARTEDOR.Mobile.ViewModels
                         Resource.Version_Popup_Update, Resource.Version_Popup_Remind))
                     {
                         await appVersions.OpenStore();
+                        IsBusy = false;
                         return;
                     }
                 }
@@ -260,10 +261,8 @@ namespace GARTEDOR.Mobile.ViewModels
             {
                 //ignore, we wanna allow user in app anyway, this was a preventive check
             }
-            finally
-            {
-                await PrepareAppForHome();
-            }
+
+            await PrepareAppForHome();
         }
         private async Task PrepareAppForHome()
         {
