@@ -29,6 +29,8 @@ namespace GARTEDOR.Mobile.Tests
             // The demo's Lyon trip has ended: only the four ahead are listed, the first three as upcoming.
             Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, trips.FutureTrips.Select(t => t.Id));
             Assert.Equal(new[] { 1001, 1002, 1003 }, trips.UpComingTrips.Select(t => t.Id));
+            // My trips shows the price as its whole part and its cents: 842.60.
+            Assert.Equal(("842", ".60"), (trips.FutureTrips[0].PriceNonDecimal, trips.FutureTrips[0].PriceDecimal));
         }
 
         [Theory]

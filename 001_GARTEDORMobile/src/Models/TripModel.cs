@@ -102,11 +102,11 @@ namespace GARTEDOR.Mobile.Models
         }
 
         /// <summary>
-        /// Whole-number part of the amount under the current culture; f0 rounds rather than
-        /// truncates, so 12.5 shows as 13 (round-half-away-from-zero). Throws if Price is null.
+        /// Whole-number part of the amount under the current culture; it is truncated, so 12.5
+        /// shows as 12 and PriceDecimal adds the cents. Throws if Price is null.
         /// </summary>
         [SQLite.Ignore]
-        public string PriceNonDecimal => $"{Price.Amount:f0}";
+        public string PriceNonDecimal => $"{Math.Truncate(Price.Amount):f0}";
 
         private string imageName;
 
@@ -124,9 +124,9 @@ namespace GARTEDOR.Mobile.Models
         }
 
         /// <summary>
-        /// Builds its text from the last four characters of the currency-formatted amount. Which
-        /// characters those are depends on the culture's currency pattern and symbol placement.
-        /// Fewer than four characters in that string would throw.
+        /// Builds its text from the currency-formatted amount, from the culture's decimal separator
+        /// on: ".50" in English, ",50 €" in German. A currency symbol placed before the amount is
+        /// not shown.
         /// </summary>
         [SQLite.Ignore]
         public string PriceDecimal
@@ -134,7 +134,7 @@ namespace GARTEDOR.Mobile.Models
             get
             {
                 var priceString = $"{Price.Amount:C2}";
-                return "." + priceString.Substring(priceString.Length - 4, 4);
+                return priceString.Substring(priceString.IndexOf(NumberFormatInfo.CurrentInfo.CurrencyDecimalSeparator, StringComparison.Ordinal));
             }
         }
 
