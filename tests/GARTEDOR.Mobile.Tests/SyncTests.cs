@@ -127,7 +127,11 @@ namespace GARTEDOR.Mobile.Tests
             }
 
             AppHost.Start(home);
-            Assert.Equal(39, Resolve<ISettingsService>().InternalCalendarSlices.Count);
+            settings = Resolve<ISettingsService>();
+            Assert.Equal(39, settings.InternalCalendarSlices.Count);
+            // A sync before the settings page has listed the calendars lists them first: nothing changed, nothing fails.
+            Sync(settings, () => Resolve<ICalendarSyncService>().Sync());
+            Assert.Equal(DateTime.MinValue, settings.LastCalendarSyncFailDate);
         }
 
         [Fact]

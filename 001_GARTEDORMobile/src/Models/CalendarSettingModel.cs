@@ -36,10 +36,6 @@ namespace GARTEDOR.Mobile.Models {
                     if (ChangedCommand != null) {
                         ChangedCommand.Execute(value);
                     }
-
-                    if (PropertyChanged != null) {
-                        PropertyChanged(this, new PropertyChangedEventArgs("SyncEnabled"));
-                    }
                 }
             }
         }

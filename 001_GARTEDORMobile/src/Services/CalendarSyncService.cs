@@ -130,9 +130,8 @@ namespace GARTEDOR.Mobile.Services
 
         public async Task Init()
         {
-            // The private Init only queues its work on the main thread. This task can therefore
-            // complete before Items is filled, and IsInitialized is what signals completion.
-            await Task.Factory.StartNew(() => this.Init(CancellationToken.None));
+            // The private Init runs its work on the main thread and completes once Items is filled.
+            await Task.Run(() => this.Init(CancellationToken.None));
         }
 
         public async Task<bool> HasCalendarPermission() =>
@@ -176,8 +175,9 @@ namespace GARTEDOR.Mobile.Services
         public async Task Sync()
         {
             // The source is kept in a field so SendSlice can cancel the whole upload on a
-            // Forbidden response. Each call replaces it with a new one.
-            await Task.Factory.StartNew
+            // Forbidden response. Each call replaces it with a new one. The returned task completes
+            // when the sync has ended.
+            await Task.Run
             (
                 async () =>
                 {
@@ -201,8 +201,9 @@ namespace GARTEDOR.Mobile.Services
 
         private async Task Init(CancellationToken cancellationToken)
         {
-            // The permission dialogs and the Items update run on the main thread.
-            Device.BeginInvokeOnMainThread
+            // The permission dialogs and the Items update run on the main thread; this completes
+            // when they have run.
+            await Device.InvokeOnMainThreadAsync
             (
                 async () =>
                 {
@@ -278,7 +279,7 @@ namespace GARTEDOR.Mobile.Services
                 this.IsSynchronizing = true;
                 this.Progress = 0;
 
-                // This returns without reloading once IsInitialized is true.
+                // This returns without reloading once IsInitialized is true, else once Items is filled.
                 await this.Init(cancellationToken);
 
                 // Filter just enabled calendars
@@ -424,7 +425,11 @@ namespace GARTEDOR.Mobile.Services
                             // M+1) the range is [M−1, M+2). OptimizeCalendarEvents then keeps only
                             // parts lying fully inside [startDate, endDate].
                             var events = await this.GetCalendarEvents(calendar, startDate.AddMonths(-1), endDate.AddMonths(1), cancellationToken);
-                            calendarEvents.AddRange(events);
+                            // The calendars' reads may end at the same time on different threads.
+                            lock (calendarEvents)
+                            {
+                                calendarEvents.AddRange(events);
+                            }
 
                             return calendar;
                         }
@@ -514,7 +519,7 @@ namespace GARTEDOR.Mobile.Services
                 .GroupBy(current => current.StartTime, (startTime, group) =>
                     new CalendarEventModel
                     {
-                        Title = group.Aggregate("", (acumulator, next) => acumulator.Length > 0 ? (acumulator.Contains(next.Title) ? acumulator : $"{acumulator}, {next.Title}") : next.Title),
+                        Title = group.Aggregate("", (acumulator, next) => acumulator.Length > 0 ? (acumulator.Split(new[] { ", " }, StringSplitOptions.None).Contains(next.Title) ? acumulator : $"{acumulator}, {next.Title}") : next.Title),
                         Location = group.First().Location,
                         StartTime = DateTime.SpecifyKind(startTime, DateTimeKind.Local),
                         EndTime = DateTime.SpecifyKind(group.First().EndTime, DateTimeKind.Local),
@@ -602,9 +607,9 @@ namespace GARTEDOR.Mobile.Services
             }
             catch (Exception)
             {
-                // An exception yields an empty list, which SynchronizeCalendarSliceSettings
-                // handles the same way as having nothing to send.
-                return new List<CalendarSliceModel>();
+                // The slices are returned as they are: those not uploaded stay unsynchronized, so
+                // SynchronizeCalendarSliceSettings records the failure.
+                return slicesToSend;
             }
         }
 

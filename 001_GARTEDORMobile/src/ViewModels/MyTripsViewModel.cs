@@ -143,10 +143,9 @@ namespace GARTEDOR.Mobile.ViewModels
         }
 
         /// <summary>
-        /// The format string has only {0}, so the date argument is never shown; the message is just
-        /// the resource text.
+        /// The resource text followed by today's date in the culture's short date form.
         /// </summary>
-        public string SyncMessage => string.Format("{0}", Resource.SyncStatus_LastCompleted, DateTime.Now.Date.ToLocalTime());
+        public string SyncMessage => string.Format("{0} {1:d}", Resource.SyncStatus_LastCompleted, DateTime.Now.Date.ToLocalTime());
 
         #endregion
 
