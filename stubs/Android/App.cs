@@ -206,9 +206,12 @@ namespace Android.App
         Immutable = 0x4000000,
     }
 
-    // An intent the OS sends on the app's behalf later, as when the user taps a notification.
+    // An intent the OS sends on the app's behalf later, as when the user taps a notification. The OS keeps one per request code, flags
+    // and intent (its extras aside): asking again for the same one hands back the one it holds, with that one's extras.
     public class PendingIntent : Java.Lang.Object
     {
+        static readonly List<(int RequestCode, PendingIntent Held)> held = new List<(int RequestCode, PendingIntent Held)>();
+
         PendingIntent(Intent intent, PendingIntentFlags flags)
         {
             Intent = intent;
@@ -218,6 +221,19 @@ namespace Android.App
         public Intent Intent { get; }
         public PendingIntentFlags Flags { get; }
 
-        public static PendingIntent GetActivity(Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, flags);
+        public static PendingIntent GetActivity(Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (held)
+            {
+                var same = held.FirstOrDefault(p => p.RequestCode == requestCode && p.Held.Flags == flags && p.Held.Intent.Action == intent.Action && p.Held.Intent.Data?.ToString() == intent.Data?.ToString()
+                    && p.Held.Intent.Type == intent.Type && p.Held.Intent.Package == intent.Package && p.Held.Intent.ClassName == intent.ClassName
+                    && p.Held.Intent.Categories.SequenceEqual(intent.Categories)).Held;
+                if (same == null)
+                {
+                    held.Add((requestCode, same = new PendingIntent(intent, flags)));
+                }
+                return same;
+            }
+        }
     }
 }

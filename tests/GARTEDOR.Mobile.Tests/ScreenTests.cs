@@ -85,6 +85,10 @@ namespace GARTEDOR.Mobile.Tests
             var notification = Assert.Single(DeviceScreen.Notifications);
             Assert.Equal((Strings.Notification_Approval_Request_Title, Strings.Notification_Travel_Trip_Body), (notification.Title, notification.Text));
             Assert.Equal(1, DeviceScreen.Badge);
+            // A second message before the first is tapped: each notification opens the app with its own text.
+            new NotificationService().OnMessageReceived(new RemoteMessage(new Dictionary<string, string> { ["eventType"] = "ExpenseReportSubmission" }));
+            Assert.Equal(new[] { Strings.Notification_Travel_Trip_Body, Strings.Notification_Expense_Report_Body }, DeviceScreen.Notifications.Select(n => n.ContentIntent.Intent.Extras["body"]));
+            Assert.Equal(2, DeviceScreen.Badge);
             host.Instrumentation.CallActivityOnPause(host.Activity);
             host.Instrumentation.CallActivityOnResume(host.Activity);
             Assert.Empty(DeviceScreen.Notifications);

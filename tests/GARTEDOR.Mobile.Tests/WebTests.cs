@@ -88,6 +88,29 @@ namespace GARTEDOR.Mobile.Tests
         }
 
         [Fact]
+        public void CameraAskedForByTheExpensePageShowsThePreviewUprightOnADeviceHeldUpsideDown()
+        {
+            using var server = AppHost.StartBackOffice();
+            SyncTests.SignIn(server);
+            var display = Android.App.DeviceScreen.Activity.WindowManager.DefaultDisplay;
+            display.Rotation = Android.Views.SurfaceOrientation.Rotation180;
+            try
+            {
+                App.Container.Resolve<INavigationService>().SwitchTabTo("MyExpensesTab");
+                WebView(AppHost.WaitForScreen<ExpenseNeoWebView>()).SendCallback("requestFile", "Camera");
+                var capture = AppHost.WaitForScreen<CaptureReceiptView>().FindByName<CameraCaptureView>("captureView");
+                var renderer = (Android.Views.View)AppHost.WaitFor(() => Xamarin.Forms.Platform.Android.Platform.GetRenderer(capture));
+                // The back camera's sensor lies a quarter turn from the screen held upright, or upside down.
+                var preview = renderer.FindViewById<Android.Views.TextureView>(Resource.Id.textureView).Bitmap;
+                Assert.Equal((Android.Hardware.Camera.Scene.Height, Android.Hardware.Camera.Scene.Width), (preview.Width, preview.Height));
+            }
+            finally
+            {
+                display.Rotation = Android.Views.SurfaceOrientation.Rotation0;
+            }
+        }
+
+        [Fact]
         public void FirstSyncRetryThatFailsAgainShowsRetryAgain()
         {
             using var server = AppHost.StartBackOffice();

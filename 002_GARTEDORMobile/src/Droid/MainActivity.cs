@@ -43,6 +43,7 @@ namespace GARTEDOR.Mobile.Droid
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
 
             CookieManager cookieManager = CookieManager.Instance;
@@ -50,7 +51,9 @@ namespace GARTEDOR.Mobile.Droid
 
             // This setting allows inspection of internal web elements in Chrome when the build
             // type is debug. Do NOT set to debuggable if in a staging or production build.
+#if DEBUG
             WebView.SetWebContentsDebuggingEnabled(true);
+#endif
 
             InitRenderers(savedInstanceState);
 
@@ -176,6 +179,7 @@ namespace GARTEDOR.Mobile.Droid
                 case "com.mykds":
                     HandleSSOActivationScheme(nativeData);
                     break;
+                case "http":
                 case "https":
                     HandleWebScheme(nativeData);
                     break;

@@ -135,6 +135,7 @@ namespace GARTEDOR.Mobile.Renderers
         {
             camera.StopPreview();
             camera.Release();
+            camera = null;
 
             return true;
         }
@@ -157,6 +158,16 @@ namespace GARTEDOR.Mobile.Renderers
             if (display.Rotation == SurfaceOrientation.Rotation0)
             {
                 camera.SetDisplayOrientation(90);
+            }
+
+            if (display.Rotation == SurfaceOrientation.Rotation90)
+            {
+                camera.SetDisplayOrientation(0);
+            }
+
+            if (display.Rotation == SurfaceOrientation.Rotation180)
+            {
+                camera.SetDisplayOrientation(270);
             }
 
             if (display.Rotation == SurfaceOrientation.Rotation270)
@@ -226,7 +237,7 @@ namespace GARTEDOR.Mobile.Renderers
         private void ResetCaptureMode()
         {
             Element.CropMode = KcrModes.Capture;
-            camera.StartPreview();
+            camera?.StartPreview();
             HandleAutoFocus();
         }
 

@@ -18,7 +18,7 @@ namespace GARTEDOR.Mobile.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
         {
             base.OnElementChanged(e);
-            if (e.OldElement == null)
+            if (e.NewElement != null)
             {
                 localControl = (FontLabel)Element;
             }

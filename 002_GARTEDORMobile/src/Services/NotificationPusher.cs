@@ -96,8 +96,9 @@ namespace GARTEDOR.Mobile.Services
             notificationIntent.PutExtra("body", body);
 
             // Immutable is required for PendingIntents on Android 12 and later. OneShot lets this
-            // one fire once.
-            return PendingIntent.GetActivity(this.context, 0, notificationIntent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+            // one fire once. The notification's id as request code keeps each notification's
+            // extras its own.
+            return PendingIntent.GetActivity(this.context, notificationId, notificationIntent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
         }
     }
 }
