@@ -1012,13 +1012,16 @@ namespace A
             switch (Type.GetTypeCode(elementType))
             {
                 case TypeCode.SByte:
-                // Byte uses the signed load here, so values of 128 and above are read as negative.
-                case TypeCode.Byte:
                     generator.Emit(OpCodes.Ldelem_I1);
                     break;
+                case TypeCode.Byte:
+                    generator.Emit(OpCodes.Ldelem_U1);
+                    break;
                 case TypeCode.Int16:
-                case TypeCode.UInt16:
                     generator.Emit(OpCodes.Ldelem_I2);
+                    break;
+                case TypeCode.UInt16:
+                    generator.Emit(OpCodes.Ldelem_U2);
                     break;
                 case TypeCode.Int32:
                 // UInt32 shares the signed Int32 load; the bits are the same and only the sign is

@@ -1,8 +1,15 @@
 using System;
 namespace A
 {
+    /// <summary>
+    /// Setters are private, so a span's position cannot change after construction.
+    /// </summary>
     class SourceCodeSpan
     {
+        /// <summary>
+        /// Lines and columns count from one. For example, (3, 5, 3, 9) and (3, 5, 4, 2) are accepted,
+        /// while (0, 1, 1, 1), (3, 5, 2, 9) and (3, 5, 3, 2) throw.
+        /// </summary>
         public SourceCodeSpan(int startLine, int startColumn, int endLine, int endColumn)
         {
             // Lines and columns are one-based, so a zero or negative start throws.
@@ -13,7 +20,8 @@ namespace A
             // Start and end may be on the same line; an end line before the start throws.
             if (endLine < startLine)
                 throw new ArgumentOutOfRangeException(LJM.EE(34308));
-            if (endColumn < startColumn)
+            // Columns are compared only on one line; on a later line the end may lie left of the start.
+            if (endLine == startLine && endColumn < startColumn)
                 throw new ArgumentOutOfRangeException(LJM.EE(34323));
             StartLine = startLine;
             StartColumn = startColumn;
