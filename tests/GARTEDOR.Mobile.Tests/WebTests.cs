@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Autofac;
 using BackOffice;
 using GARTEDOR.Mobile.Core;
@@ -34,15 +35,21 @@ namespace GARTEDOR.Mobile.Tests
             lock (state) return state.Sessions.ContainsKey(session);
         }
 
-        [Fact]
-        public void SearchTabOpensTheBookingPageInTheSessionAndSignsInAgainWhenThePageReportsItExpired()
+        /// <summary>The back-office server with a short-lived security token.</summary>
+        static WebApplication ShortTokenServer()
         {
             // The app keeps a minute in hand on the security token: with 1.2 minutes it lapses 12 s after each sign-in.
             var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "BackOfficeData", "data.json")));
             data["csrfTokenMinutes"] = 1.2;
             var file = Path.Combine(AppContext.BaseDirectory, "BackOfficeData", "short-token.json");
             File.WriteAllText(file, data.ToJsonString());
-            using var server = BackOfficeServer.Start("http://127.0.0.1:0", file);
+            return BackOfficeServer.Start("http://127.0.0.1:0", file);
+        }
+
+        [Fact]
+        public void SearchTabOpensTheBookingPageInTheSessionAndSignsInAgainWhenThePageReportsItExpired()
+        {
+            using var server = ShortTokenServer();
             SyncTests.SignIn(server);
             AppHost.ViewModelOf<HomeView, HomeViewModel>().SearchCommand.Execute(null);
             var webview = WebView(AppHost.WaitForScreen<NeoWebView>());
@@ -57,6 +64,38 @@ namespace GARTEDOR.Mobile.Tests
             var client = App.Container.Resolve<IRestClientService>();
             AppHost.WaitUntil(() => client.IsTokenInvalid, 30);
             webview.SendCallback("authenticationExpired", null);
+            var renewed = AppHost.WaitFor(() => Session(webview) is string session && session != first ? session : null);
+            Assert.True(IsLive(server, renewed));
+        }
+
+        [Fact]
+        public void ExpensePortalSignsInAgainWhenItGoesToTheLoginPageAfterARenewalFailedOffline()
+        {
+            using var server = ShortTokenServer();
+            SyncTests.SignIn(server);
+            App.Container.Resolve<INavigationService>().SwitchTabTo("MyExpensesTab");
+            var webview = WebView(AppHost.WaitForScreen<ExpenseNeoWebView>());
+            var first = AppHost.WaitFor(() => Session(webview));
+            var client = App.Container.Resolve<IRestClientService>();
+            AppHost.WaitUntil(() => client.IsTokenInvalid, 30);
+            // Offline, the renewal for the page's report of the expiry fails at once.
+            Connectivity.SetNetworkAccess(NetworkAccess.None);
+            try
+            {
+                webview.SendCallback("authenticationExpired", null);
+                Thread.Sleep(1000);
+            }
+            finally
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.Internet);
+            }
+
+            // Back online the app signs in again; the page then goes to the portal's sign-in page.
+            AppHost.WaitUntil(() => !client.IsTokenInvalid);
+            var native = ((AndroidWebViewRenderer)Xamarin.Forms.Platform.Android.Platform.GetRenderer(webview)).Control;
+            var login = server.Urls.First() + "/acme/login";
+            native.NavigateFromPage(login);
+            Assert.NotEqual(login, native.Url);
             var renewed = AppHost.WaitFor(() => Session(webview) is string session && session != first ? session : null);
             Assert.True(IsLive(server, renewed));
         }

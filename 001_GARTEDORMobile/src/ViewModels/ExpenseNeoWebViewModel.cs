@@ -373,17 +373,11 @@ namespace GARTEDOR.Mobile.ViewModels
             App.Logger.Debug("ExpenseNeoWebviewModel.OnNavigating", $"{args?.Uri}");
             if (Client.IsConnected)
             {
-                // Only a navigation to the current TargetUri is checked. Redirects and other
-                // in-page addresses pass untouched.
-                if (args.Uri.AbsoluteUri != TargetUri.AbsoluteUri)
-                    return;
-
-
                 var targetLocation = args.Uri.AbsoluteUri;
 
-                // A target address that contains login or logon means the session expired. The
-                // navigation is cancelled and renewal runs off the callback thread so the web view
-                // is not blocked.
+                // Any address that contains login or logon, such as the portal's redirect to its
+                // sign-in page, means the session expired. The navigation is cancelled and renewal
+                // runs off the callback thread so the web view is not blocked.
                 if (targetLocation.Contains("login") || targetLocation.Contains("logon"))
                 {
                     args.Cancel = true;
@@ -414,36 +408,42 @@ namespace GARTEDOR.Mobile.ViewModels
             int iOSReauthCounter = 0;
             Task.Factory.StartNew(async () =>
             {
-                // Authenticate is called only for an invalid token. When the token is still
-                // invalid afterwards, nothing is regenerated.
-                if (Client.IsTokenInvalid)
-                    await Client.Authenticate();
-
-                if (!Client.IsTokenInvalid)
+                try
                 {
-                    if (Device.RuntimePlatform == Device.iOS)
-                    {
-                        // On iOS the request is reissued up to 3 times, 500 ms apart (about 1.5 s
-                        // in all), until OnNavigating reports a navigation. Other platforms
-                        // reissue once.
-                        while (!DidNavigate && (iOSReauthCounter < 3))
-                        {
-                            iOSReauthCounter++;
-                            RegenerateRequest();
-                            await Task.Delay(500);
-                        }
-                        if (iOSReauthCounter >= 3)
-                        {
-                            isRenewingCookies = false;
-                            // This exception ends the background task only; nothing awaits it.
-                            throw new Exception($"OnAuthenticationExpired failed {iOSReauthCounter} times");
-                        }
-                    }
-                    else
-                    {
-                        RegenerateRequest();
-                    }
+                    // Authenticate is called only for an invalid token. When the token is still
+                    // invalid afterwards, nothing is regenerated.
+                    if (Client.IsTokenInvalid)
+                        await Client.Authenticate();
 
+                    if (!Client.IsTokenInvalid)
+                    {
+                        if (Device.RuntimePlatform == Device.iOS)
+                        {
+                            // On iOS the request is reissued up to 3 times, 500 ms apart (about 1.5 s
+                            // in all), until OnNavigating reports a navigation. Other platforms
+                            // reissue once.
+                            while (!DidNavigate && (iOSReauthCounter < 3))
+                            {
+                                iOSReauthCounter++;
+                                RegenerateRequest();
+                                await Task.Delay(500);
+                            }
+                            if (iOSReauthCounter >= 3)
+                            {
+                                // This exception ends the background task only; nothing awaits it.
+                                throw new Exception($"OnAuthenticationExpired failed {iOSReauthCounter} times");
+                            }
+                        }
+                        else
+                        {
+                            RegenerateRequest();
+                        }
+                    }
+                }
+                finally
+                {
+                    // Cleared on every path, including a failed or throwing sign-in, so a later
+                    // expiry signal renews again.
                     isRenewingCookies = false;
                 }
             });
