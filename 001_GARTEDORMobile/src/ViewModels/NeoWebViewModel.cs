@@ -281,8 +281,7 @@ namespace GARTEDOR.Mobile.ViewModels
             #region Back Button
 
             this.ShowBack = arg.ShowBack;
-            // With ShowBack false, BackCommand is null, and OnForceBackToNative would then throw a
-            // NullReferenceException.
+            // With ShowBack false, BackCommand is null, and OnForceBackToNative then does nothing.
             this.BackCommand = ShowBack ? ShowModalBack ? new Command(() => Device.BeginInvokeOnMainThread(async () =>
             {
                 IsBusy = true;
@@ -502,7 +501,7 @@ namespace GARTEDOR.Mobile.ViewModels
 
         public void OnForceBackToNative()
         {
-            BackCommand.Execute(null);
+            BackCommand?.Execute(null);
         }
 
         public virtual void OnAuthenticationExpired()
@@ -519,32 +518,42 @@ namespace GARTEDOR.Mobile.ViewModels
 
             IsBusy = true;
 
-            // StartNew with an async lambda returns a Task<Task>. Nothing awaits it, and an
-            // exception from Authenticate leaves isRenewingCookies true, which blocks all later
-            // renewals.
+            // StartNew with an async lambda returns a Task<Task> that nothing awaits, so an
+            // exception is logged here, and isRenewingCookies is cleared on every path so later
+            // renewals still run.
             Task.Factory.StartNew(async () =>
             {
-                if (Client.IsTokenInvalid)
+                try
                 {
-                    await Client.Authenticate();
-                }
+                    if (Client.IsTokenInvalid)
+                    {
+                        await Client.Authenticate();
+                    }
 
-                // Checked again after Authenticate, so a failed sign-in leaves the old address and
-                // cookies in place.
-                if (!Client.IsTokenInvalid)
+                    // Checked again after Authenticate, so a failed sign-in leaves the old address and
+                    // cookies in place.
+                    if (!Client.IsTokenInvalid)
+                    {
+                        // Runs on a worker thread; the property-changed notifications are therefore
+                        // raised off the UI thread.
+                        TargetUri = this.GetUri();
+                        CookieContainer = CookieService.GenerateCookieContainer(TargetUri);
+                        OnPropertyChanged(nameof(CookieContainer));
+                        // TargetUri is raised again even if its setter returned early because the
+                        // value was unchanged, so the view still reloads the same address with new
+                        // cookies.
+                        OnPropertyChanged(nameof(TargetUri));
+                    }
+                }
+                catch (Exception ex)
                 {
-                    // Runs on a worker thread; the property-changed notifications are therefore
-                    // raised off the UI thread.
-                    TargetUri = this.GetUri();
-                    CookieContainer = CookieService.GenerateCookieContainer(TargetUri);
-                    OnPropertyChanged(nameof(CookieContainer));
-                    // TargetUri is raised again even if its setter returned early because the
-                    // value was unchanged, so the view still reloads the same address with new
-                    // cookies.
-                    OnPropertyChanged(nameof(TargetUri));
+                    App.LogNativeError($"{nameof(NeoWebViewModel)}.{nameof(OnAuthenticationExpired)}", ex);
+                    IsBusy = false;
                 }
-
-                this.isRenewingCookies = false;
+                finally
+                {
+                    this.isRenewingCookies = false;
+                }
             });
         }
 
@@ -570,28 +579,34 @@ namespace GARTEDOR.Mobile.ViewModels
                         IsBusy = true;
                         Task.Factory.StartNew(async () =>
                         {
-                            var response = await Client.DownloadFile(new Uri(url));
-
-                            if (response.Status == GARTEDORRestStatus.Ok)
+                            try
                             {
-                                var fileSytem = App.Container.Resolve<IFileSystem>();
+                                var response = await Client.DownloadFile(new Uri(url));
 
-                                if (fileSytem != null)
+                                if (response.Status == GARTEDORRestStatus.Ok)
                                 {
-                                    // Each download overwrites the same "temp.pdf".
-                                    var file = await fileSytem.WriteAllBytes("temp.pdf", response.Data);
+                                    var fileSytem = App.Container.Resolve<IFileSystem>();
 
-                                    Device.BeginInvokeOnMainThread(async () =>
+                                    if (fileSytem != null)
                                     {
-                                        await fileSytem.ViewFile(file);
-                                    });
+                                        // Each download overwrites the same "temp.pdf".
+                                        var file = await fileSytem.WriteAllBytes("temp.pdf", response.Data);
+
+                                        Device.BeginInvokeOnMainThread(async () =>
+                                        {
+                                            await fileSytem.ViewFile(file);
+                                        });
+                                    }
                                 }
                             }
-
-                            Device.BeginInvokeOnMainThread(() =>
+                            finally
                             {
-                                IsBusy = false;
-                            });
+                                // Cleared even when the download or the write fails.
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                    IsBusy = false;
+                                });
+                            }
                         });
                         // IsUriOpened stays true, so the next back press triggers a reload instead
                         // of popping to the root.
@@ -662,11 +677,12 @@ namespace GARTEDOR.Mobile.ViewModels
         {
             App.Logger.Debug($"{nameof(NeoWebViewModel)}.{nameof(OnFileSelectCompleted)}", $"{file}");
 
-            // A null file or empty data counts as a cancel. The picker is unlocked, but
-            // OnCancelledAction is not called.
+            // A null file or empty data counts as a cancel: the picker is unlocked and the page
+            // told through OnCancelledAction.
             if (file == null || file.Data == null)
             {
                 IsPickingFile = false;
+                OnCancelledAction?.Invoke();
                 return;
             }
 
