@@ -114,6 +114,9 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.Start();
             SyncTests.Activate(AppHost.TenantUrl(server), "ACME-1001-A");
             var pinSetup = AppHost.ViewModelOf<PinSetupView, PinSetupViewModel>();
+            // A weak PIN first: its popup's view model hears the network drop before any user is stored.
+            pinSetup.Pin1 = "121212";
+            AppHost.ViewModelOf<InvalidPinPopup, InvalidPinPopupViewModel>().TryAgainCommand.Execute(null);
             // The network drops as the first sync's page takes the screen.
             PropertyChangingEventHandler drop = null;
             drop = (sender, e) =>

@@ -548,9 +548,9 @@ namespace GARTEDOR.Mobile.ViewModels
 
             QuickOptions = new ObservableRangeCollection<MenuItemViewModel>();
 
-            // HandleFAB reads Settings.User members, so it is only called here when a user is
-            // already stored. Without a user, the FAB flags keep their initial true values until
-            // the connection state changes.
+            // HandleFAB reads Settings.User members, so it is only called here, and on a
+            // connection change, when a user is already stored. Without a user, the FAB flags keep
+            // their initial true values.
             if (Settings.User != null)
             {
                 HandleFAB();
@@ -558,7 +558,7 @@ namespace GARTEDOR.Mobile.ViewModels
 
             (Client as INotifyPropertyChanged).PropertyChanged += (s, e) =>
             {
-                if (e.PropertyName == "IsConnected")
+                if (e.PropertyName == "IsConnected" && Settings.User != null)
                 {
                     HandleFAB();
                 }
