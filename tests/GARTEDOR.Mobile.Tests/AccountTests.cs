@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Autofac;
 using GARTEDOR.Mobile.Core;
 using GARTEDOR.Mobile.Services;
@@ -6,6 +7,7 @@ using GARTEDOR.Mobile.ViewModels;
 using GARTEDOR.Mobile.Views;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
+using Xamarin.Forms;
 using Xunit;
 using Strings = GARTEDOR.Mobile.Resources.Resource;
 
@@ -69,7 +71,15 @@ namespace GARTEDOR.Mobile.Tests
             try
             {
                 settings.ToggleBiometricsCommand.Execute(null);
-                AppHost.ViewModelOf<PinVerificationView, PinVerificationViewModel>().Pin = SyncTests.Pin;
+                var pinPage = AppHost.WaitForScreen<PinVerificationView>();
+                // Another page over the PIN page and back: the PIN typed on its keypad is still checked.
+                App.Container.Resolve<INavigationService>().PushModalAsync(typeof(TermsAndConditionsViewModel));
+                AppHost.ViewModelOf<TermsAndConditionsView, TermsAndConditionsViewModel>().BackCommand.Execute(null);
+                AppHost.WaitForScreen<PinVerificationView>();
+                foreach (var digit in SyncTests.Pin)
+                {
+                    AppHost.Elements(pinPage).OfType<Button>().Single(b => b.AutomationId == "pinButton" + digit).SendClicked();
+                }
                 AppHost.WaitForScreen<SettingsView>();
                 AppHost.WaitUntil(() => settings.IsBiometricsEnabled && Settings.IsBiometricsEnabled);
             }

@@ -132,7 +132,7 @@ namespace GARTEDOR.Mobile.ViewModels
             });
 
             // Checks run on Pin changes rather than on a submit action. The handler is removed in
-            // OnDisappearing.
+            // OnDisappearing and added again in OnAppearing.
             this.PropertyChanged += PinVerificationViewModel_PropertyChanged;
         }
         public override void Init(object args)
@@ -193,10 +193,19 @@ namespace GARTEDOR.Mobile.ViewModels
             return true;
         }
 
+        public override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Shown again after another page: Pin changes are checked again. Removing first keeps
+            // a single handler on the first showing.
+            this.PropertyChanged -= this.PinVerificationViewModel_PropertyChanged;
+            this.PropertyChanged += this.PinVerificationViewModel_PropertyChanged;
+        }
+
         public override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Once unsubscribed, later Pin changes are no longer checked.
+            // Once unsubscribed, later Pin changes are no longer checked until the page appears again.
             this.PropertyChanged -= this.PinVerificationViewModel_PropertyChanged;
         }
     }

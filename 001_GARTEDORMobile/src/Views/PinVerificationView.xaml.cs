@@ -273,12 +273,23 @@ namespace GARTEDOR.Mobile.Views
             return this.ViewModel.OnBackButtonPressed(null);
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // Reattaches what OnDisappearing detached, so a page shown again still rebuilds Pin and
+            // reacts to the view model. Removing first keeps a single handler on the first showing.
+            this.PropertyChanged -= PinVerificationView_PropertyChanged;
+            this.PropertyChanged += PinVerificationView_PropertyChanged;
+            this.ViewModel.PropertyChanged -= this.ViewModel_PropertyChanged;
+            this.ViewModel.PropertyChanged += this.ViewModel_PropertyChanged;
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
 
-            // Both handlers are detached here, so a page shown again no longer rebuilds Pin or
-            // reacts to the view model.
+            // Both handlers are detached here and reattached in OnAppearing.
             this.PropertyChanged -= PinVerificationView_PropertyChanged;
             this.ViewModel.PropertyChanged -= this.ViewModel_PropertyChanged;
         }
