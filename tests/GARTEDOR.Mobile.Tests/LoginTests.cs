@@ -9,6 +9,7 @@ using GARTEDOR.Mobile.Views.Controls.ContentViews;
 using Xamarin.Forms;
 using Xunit;
 using ZXing;
+using ZXing.Net.Mobile.Forms;
 using Strings = GARTEDOR.Mobile.Resources.Resource;
 
 namespace GARTEDOR.Mobile.Tests
@@ -23,6 +24,14 @@ namespace GARTEDOR.Mobile.Tests
             AppHost.Start(home);
             AppHost.ViewModelOf<AppStarterView, AppStarterViewModel>().StartCommand.Execute(null);
             var qr = AppHost.ViewModelOf<QrActivationView, QrActivationViewModel>();
+            // The typed-code page over the scanner and back: the camera stops meanwhile, and one scanner scans again.
+            var scanner = AppHost.WaitFor(() => AppHost.Elements(AppHost.Screen).OfType<ZXingScannerView>().SingleOrDefault());
+            qr.NoQRCommand.Execute(null);
+            var manual = AppHost.ViewModelOf<AlternateActivationView, AlternateActivationViewModel>();
+            Assert.False(scanner.IsScanning);
+            manual.BackCommand.Execute(null);
+            AppHost.WaitUntil(() => scanner.IsScanning);
+            Assert.Same(scanner, AppHost.Elements(AppHost.WaitForScreen<QrActivationView>()).OfType<ZXingScannerView>().Single());
             qr.ScanCommand.Execute(new Result("ACME-1001-A " + AppHost.TenantUrl(server), null, null, BarcodeFormat.QR_CODE));
             AppHost.SetPinAndSync("135790");
             var trips = AppHost.Elements(AppHost.Screen).OfType<UpComingTrips>().Single();

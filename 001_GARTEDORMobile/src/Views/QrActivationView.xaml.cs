@@ -113,7 +113,15 @@ namespace GARTEDOR.Mobile.Views
         {
             // Builds the scanner in code and inserts it into the first tab, rather than declaring
             // it in XAML. The command and the initial flags come from ViewModel, so ViewModel must
-            // be set before the page appears.
+            // be set before the page appears. A scanner built on an earlier appearance is only
+            // started again, so no second camera or tap handler is added.
+            if (this.scanner != null)
+            {
+                this.scanner.IsScanning = true;
+                this.scanner.IsAnalyzing = true;
+                return;
+            }
+
             var scanner = new ZXingScannerView
             {
                 AutomationId = "scanner", // DON'T DELETE. USED FOR UI AUTOMATION.
@@ -183,19 +191,16 @@ namespace GARTEDOR.Mobile.Views
             base.OnDisappearing();
 
             //TO FIX SCANNING BUG
-            if (Device.RuntimePlatform == Device.iOS)
+            // The camera is stopped when the page leaves; InitScanner starts it again on return.
+            // On iOS, if no scanner was ever created, the next appearance takes the re-push path.
+            if (this.scanner != null)
             {
-                // On iOS the camera is stopped when the page leaves. If no scanner was ever
-                // created, the next appearance takes the re-push path.
-                if (this.scanner != null)
-                {
-                    this.scanner.IsScanning = false;
-                    this.scanner.IsAnalyzing = false;
-                }
-                else
-                {
-                    this.firstRun = true;
-                }
+                this.scanner.IsScanning = false;
+                this.scanner.IsAnalyzing = false;
+            }
+            else if (Device.RuntimePlatform == Device.iOS)
+            {
+                this.firstRun = true;
             }
         }
 
