@@ -202,10 +202,9 @@ namespace GARTEDOR.Mobile.Views.Controls
                     return;
                 case nameof(HasSettingsButton):
                     accountContainer.IsVisible = HasSettingsButton;
-                    // Dereferences the binding context as ViewModel, so setting HasSettingsButton
-                    // requires a ViewModel context already set; any other context type, or none,
-                    // throws here.
-                    backContainer.IsVisible = !HasSettingsButton && !(BindingContext as ViewModel).ShowModalBack;
+                    // Reads ShowModalBack from a ViewModel context; any other context type, or
+                    // none yet, counts as no modal back.
+                    backContainer.IsVisible = !HasSettingsButton && !((BindingContext as ViewModel)?.ShowModalBack ?? false);
                     return;
                 case nameof(IsHomeBar):
                     titleLabel.IsVisible = !IsHomeBar;
