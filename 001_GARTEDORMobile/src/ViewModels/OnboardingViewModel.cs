@@ -204,6 +204,10 @@ namespace GARTEDOR.Mobile.ViewModels
             if (Settings.HasBiometricsCapability)
                 BuildOtherList();
 
+            // Adding slides changes the list's Count, on which both computed values depend.
+            OnPropertyChanged(nameof(IsLastOnboardingItem));
+            OnPropertyChanged(nameof(OnboardingButtonTitle));
+
             // Shown only if at least one slide was added.
             ShowOnboarding = OnboardingList.Any();
         }

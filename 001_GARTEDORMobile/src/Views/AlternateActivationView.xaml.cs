@@ -8,6 +8,7 @@ namespace GARTEDOR.Mobile.Views
     public partial class AlternateActivationView : BaseContentPage, IView<AlternateActivationViewModel>
     {
         AlternateActivationViewModel viewModel;
+        System.ComponentModel.PropertyChangedEventHandler activeTabHandler;
 
         public AlternateActivationViewModel ViewModel
         {
@@ -37,12 +38,17 @@ namespace GARTEDOR.Mobile.Views
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            // The handler leaves the previous view model, so only the current one drives the tab bar.
+            if(ViewModel != null)
+            {
+                ViewModel.PropertyChanged -= activeTabHandler;
+            }
             if(this.BindingContext != null)
             {
                 ViewModel = this.BindingContext as AlternateActivationViewModel;
                 // The tab bar mirrors the view model's ActiveTab. Any state other than tab 1 shows
                 // Tab2.
-                ViewModel.PropertyChanged += (s, e) => {
+                ViewModel.PropertyChanged += activeTabHandler = (s, e) => {
                     if(e.PropertyName == nameof(AlternateActivationViewModel.ActiveTab))
                     {
                         // Setting SelectedTab here does not call SelectCommand, since the command

@@ -7,6 +7,7 @@ namespace GARTEDOR.Mobile.Views
     public partial class HomeView : BaseContentPage, IView<HomeViewModel>
     {
         HomeViewModel viewModel;
+        System.ComponentModel.PropertyChangedEventHandler refreshingHandler;
 
         public HomeViewModel ViewModel
         {
@@ -28,12 +29,15 @@ namespace GARTEDOR.Mobile.Views
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
+            // The handler leaves the previous view model, so a single one follows the current one.
+            if (ViewModel != null)
+            {
+                ViewModel.PropertyChanged -= refreshingHandler;
+            }
             if (this.BindingContext != null)
             {
                 ViewModel = this.BindingContext as HomeViewModel;
-                // A handler is added every time the binding context changes. Setting the same view
-                // model again adds a second handler.
-                ViewModel.PropertyChanged += (s, ev) => {
+                ViewModel.PropertyChanged += refreshingHandler = (s, ev) => {
                     if (ev.PropertyName == nameof(ViewModel.IsRefreshing))
                     {
                         Device.BeginInvokeOnMainThread(() => {

@@ -16,6 +16,7 @@ namespace GARTEDOR.Mobile.Views
 
         private View noItemHeaderView;
         private MyTripsViewModel viewModel;
+        private PropertyChangedEventHandler refreshingHandler;
 
         #endregion
 
@@ -92,6 +93,12 @@ namespace GARTEDOR.Mobile.Views
         {
             base.OnBindingContextChanged();
 
+            // The handler leaves the previous view model, so a single one follows the current one.
+            if (ViewModel != null)
+            {
+                ViewModel.PropertyChanged -= refreshingHandler;
+            }
+
             if (BindingContext != null)
             {
                 ViewModel = BindingContext as MyTripsViewModel;
@@ -115,10 +122,9 @@ namespace GARTEDOR.Mobile.Views
                     });
                 }
 
-                // A handler is added each time a non-null binding context arrives, so rebinding
-                // adds another subscription. The spinner state is copied on the main thread
-                // because the view model may raise the event from a background thread.
-                ViewModel.PropertyChanged += (object s, PropertyChangedEventArgs ev) =>
+                // The spinner state is copied on the main thread because the view model may raise
+                // the event from a background thread.
+                ViewModel.PropertyChanged += refreshingHandler = (object s, PropertyChangedEventArgs ev) =>
                   {
                       if (ev.PropertyName == nameof(ViewModel.IsRefreshing))
                       {

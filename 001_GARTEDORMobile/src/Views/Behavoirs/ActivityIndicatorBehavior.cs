@@ -18,6 +18,7 @@ namespace GARTEDOR.Mobile.Views.Behavoirs
         private Label _Label;
         private Grid localControl;
         private IViewModel viewModelInUse;
+        private System.ComponentModel.PropertyChangedEventHandler isBusyHandler;
 
         #endregion
 
@@ -150,11 +151,17 @@ namespace GARTEDOR.Mobile.Views.Behavoirs
         protected override void OnDetachingFrom(Grid grid)
         {
             localControl.BindingContextChanged -= bindable_BindingContextChanged;
+            if (viewModelInUse != null)
+                viewModelInUse.PropertyChanged -= isBusyHandler;
             base.OnDetachingFrom(grid);
         }
 
         private void bindable_BindingContextChanged(object sender, EventArgs e)
         {
+            // The handler leaves the previous model, so only the current one toggles the overlay.
+            if (viewModelInUse != null)
+                viewModelInUse.PropertyChanged -= isBusyHandler;
+
             // A new non-null context means subscribing to the new model.
             if ((sender as Grid).BindingContext != null)
             {
@@ -179,7 +186,7 @@ namespace GARTEDOR.Mobile.Views.Behavoirs
             viewModelInUse = localControl.BindingContext as IViewModel;
             if (viewModelInUse != null)
             {
-                viewModelInUse.PropertyChanged += (s, e) =>
+                viewModelInUse.PropertyChanged += isBusyHandler = (s, e) =>
                 {
                     // Only IsBusy notifications matter; all other property changes are ignored.
                     if (e.PropertyName == "IsBusy")

@@ -8,12 +8,14 @@ namespace GARTEDOR.Mobile.Views.Behavoirs
     public class FlashInOutBehavior : Behavior<View>
     {
         int flashCount = 2;
+        PropertyChangedEventHandler visibilityHandler;
 
         protected override async void OnAttachedTo(View view)
         {
             base.OnAttachedTo(view);
 
-            view.PropertyChanged += async (object sender, PropertyChangedEventArgs e) =>
+            // Kept so that OnDetachingFrom can remove it.
+            view.PropertyChanged += visibilityHandler = async (object sender, PropertyChangedEventArgs e) =>
             {
                 // Reacts only when the view becomes visible, not when it is hidden.
                 if (e.PropertyName == "IsVisible"
@@ -34,6 +36,7 @@ namespace GARTEDOR.Mobile.Views.Behavoirs
 
         protected override void OnDetachingFrom(View view)
         {
+            view.PropertyChanged -= visibilityHandler;
             base.OnDetachingFrom(view);
         }
     }
